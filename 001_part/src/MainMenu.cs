@@ -536,6 +536,9 @@ public class MainMenu : MonoBehaviour
 			
 			PlayerPrefs.Save();
 			
+			mobileIntegration.GetCrossPromotion();
+			if (mobileIntegration.id_banner != "") StartCoroutine(downloadTexture());
+			
 			fistTime = false;
 		}
 		
@@ -554,7 +557,7 @@ public class MainMenu : MonoBehaviour
 		
 		indexWPC = 0;
 		
-		if(!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+		if(!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 			int lengthBG = bg_textures.Length;
 			int randomIndexBG = Random.Range( 0, lengthBG );
 			
@@ -578,6 +581,7 @@ public class MainMenu : MonoBehaviour
 		float h = ((float)txtBanner.height)*w/((float)txtBanner.width);
 		float lh = (Screen.height-h)/2;
 		rectBanner = new Rect(Screen.width*0.05f, lh, w, h);
+		rectTextBanner = new Rect(rectBanner.xMax + Screen.width*0.05f, lh, Screen.width*0.45f, h);
 	}
 	
 	public virtual void  Update ( )
@@ -699,7 +703,7 @@ public class MainMenu : MonoBehaviour
 			float alpha = 1;
 			Vector3 offset = Vector3.zero;
 			
-			if(!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+			if(!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 				GUI.DrawTexture(rect_bg2,tex_bg);
 			}
 			
@@ -732,7 +736,7 @@ public class MainMenu : MonoBehaviour
 						}
 						assetBundle = null;
 						
-						if (!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+						if (!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 							drawWorldSelection(alpha);
 						}else{
 							drawWorldSelectionPC(alpha);
@@ -774,7 +778,7 @@ public class MainMenu : MonoBehaviour
 				GUI.color = new Color(1,1,1,alpha);
 				GUI.matrix = Matrix4x4.identity;
 				
-				if (!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+				if (!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 					drawWorldSelection(alpha);
 				}else{
 					drawWorldSelectionPC(alpha);
@@ -790,7 +794,7 @@ public class MainMenu : MonoBehaviour
 						GUI.matrix = Matrix4x4.TRS(offset, Quaternion.identity, Vector3.one);
 						GUI.color = new Color(1,1,1,alpha);
 						
-						if (!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+						if (!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 							drawWorldSelection(alpha);
 						}else{
 							drawWorldSelectionPC(alpha);
@@ -942,7 +946,7 @@ public class MainMenu : MonoBehaviour
 			time_start = Time.realtimeSinceStartup;
 		}
 		
-		if (!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+		if (!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 			buttonstyle.normal.background = (Texture2D)tex_full_version;
 			if (GUI.Button(new Rect(rect_tc_version_credits.x, rect_tc_version_credits.y, rect_tc_version_credits.width,rect_tc_version_credits.height),"",buttonstyle)) {
 				AudioSource.PlayClipAtPoint(click_clip,transform.position);
@@ -1054,7 +1058,7 @@ public class MainMenu : MonoBehaviour
 			GlobalData.isLite = false;
 		}
 		
-		if (!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+		if (!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 			buttonstyle.normal.background = (Texture2D)tex_info;
 			if (GUI.Button(rect_button_info,"",buttonstyle) && state == 2) {
 				startCredits();
@@ -1080,7 +1084,7 @@ public class MainMenu : MonoBehaviour
 			}
 		}
 		
-		if (!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+		if (!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 			buttonstyle.normal.background = (Texture2D)tex_facebook;
 			if (GUI.Button(rect_button_facebook,"",buttonstyle)) {
 				if (state == 2) {
@@ -1121,7 +1125,7 @@ public class MainMenu : MonoBehaviour
 			}
 		}
 		
-		if (GlobalData.isPellaRaPC || GlobalData.isPCVersion){
+		if (GlobalData.isBigFishPC || GlobalData.isPCVersion){
 			buttonstyle.normal.background = (Texture2D)tex_exit;
 			if (GUI.Button(rect_button_exit,"",buttonstyle) && state == 2) {
 				AudioSource.PlayClipAtPoint(click_clip,transform.position);
@@ -1167,7 +1171,7 @@ public class MainMenu : MonoBehaviour
 			
 			if (state <= 2) {
 				showLabel(rect_button_play.x,rect_button_play.y,rect_button_play.width,rect_button_play.height,58,LocaleManager.getLiteral("PLAY"));
-				if (!GlobalData.isPellaRaPC && !GlobalData.isPCVersion){
+				if (!GlobalData.isBigFishPC && !GlobalData.isPCVersion){
 					if (GlobalData.isLite && !GlobalData.isAmazon) {
 						buttonstyle.normal.background = (Texture2D)tex_full_version;
 						if (GUI.Button(rect_full_version,"",buttonstyle)) {

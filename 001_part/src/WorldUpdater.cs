@@ -2426,15 +2426,15 @@ public class WorldUpdater : MonoBehaviour {
 	/// products wait for earlier ones.
 	/// </summary>
 	public static int CheckInApps(){
-		if(MainMenu.worldRecentlyUnlocked == "World_1_unlocked"){
+		if(MainMenu.worldRecentlyUnlocked == "World_1_Unlocked"){
             MainMenu.worldRecentlyUnlocked = "None";
             return 1;
         }
-        else if(MainMenu.worldRecentlyUnlocked == "World_2_unlocked"){
+        else if(MainMenu.worldRecentlyUnlocked == "World_2_Unlocked"){
             MainMenu.worldRecentlyUnlocked = "None";
             return 2;
         }
-        else if(MainMenu.worldRecentlyUnlocked == "World_3_unlocked"){
+        else if(MainMenu.worldRecentlyUnlocked == "World_3_Unlocked"){
             MainMenu.worldRecentlyUnlocked = "None";
             return 3;
         }
