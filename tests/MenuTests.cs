@@ -10,7 +10,7 @@ public class MenuTests
 	public void MainMenuShowsPlayAndShop()
 	{
 		Start();
-		Assert.True(Drawn("PLAY") && Drawn("SHOP") && Drawn("logo_tc"));
+		Seen("PLAY", "SHOP", "logo_tc");
 	}
 
 	[Fact]
@@ -32,9 +32,9 @@ public class MenuTests
 		Start();
 		Tap("info");
 		Do("wait 1");
-		Assert.True(Drawn("A Renmetra production"));
+		Seen("A Renmetra production");
 		Do("wait 5");
-		Assert.True(Drawn("Inspired by our classic train game"));
+		Seen("Inspired by our classic train game");
 		Tap("back");
 		Assert.Equal(2, MainMenu.state);
 	}
@@ -67,7 +67,7 @@ public class MenuTests
 		{
 			LevelSelection.LevelCount[1] = 0;
 			Tap("uk");
-			Assert.True(Drawn("New levels coming soon!"));
+			Seen("New levels coming soon!");
 		}
 		finally { LevelSelection.LevelCount = counts; }
 	}
@@ -81,10 +81,10 @@ public class MenuTests
 		Tap("industrial");
 		Assert.Equal(4, MainMenu.state);
 		Assert.Equal(4, Count("levelbg"));
-		Assert.True(Drawn("You have 4") && Drawn("6 needed") && Drawn("16 stars needed"));
+		Seen("You have 4", "6 needed", "16 stars needed");
 		Assert.Equal(19, Count("levelblockbg") + Count("levelblockbg_grey") - 1);
 		Tap("6 needed");
-		Assert.True(Drawn("You need 6 stars in this world to play this level."));
+		Seen("You need 6 stars in this world to play this level.");
 		Tap("no");
 		Tap("4");
 		Do("wait 1");
@@ -100,7 +100,7 @@ public class MenuTests
 		Do("drag 900 360 300 360", "wait 1");
 		Tap("uk");
 		Tap("UNLOCK");
-		Assert.True(Drawn("You have 100 coins. Unlock this world for 100 coins?"));
+		Seen("You have 100 coins. Unlock this world for 100 coins?");
 		Tap("play");
 		Do("wait 1");
 		Assert.True(MainMenu.isWorldUnlocked(1));
@@ -140,11 +140,11 @@ public class MenuTests
 		Tap("SHOP");
 		Assert.Equal(12, MainMenu.state);
 		foreach (string c in new[] { "Solutions", "Speed controls", "Skips", "Levels", "Level packs", "Packs" }) Assert.True(Drawn(c), c);
-		Assert.True(Drawn("5 Solutions") && Drawn("$0.99"));
+		Seen("5 Solutions", "$0.99");
 		Tap("Skips");
-		Assert.True(Drawn("5 Skips"));
+		Seen("5 Skips");
 		Tap("info");
-		Assert.True(Drawn("Unlimited skips for every level."));
+		Seen("Unlimited skips for every level.");
 		Tap("no");
 		Tap("5 Skips");
 		Assert.True(Logged("Shop-GoToMarket {Params=tt_iap_skip_level}") && Logged("[billing] tt_iap_skip_level: no payment"));
@@ -160,7 +160,7 @@ public class MenuTests
 		Do("wait 1", "key Escape");
 		Assert.Equal(2, MainMenu.state);
 		Do("wait 1", "key Escape");
-		Assert.True(Drawn("Do you want to leave the game?"));
+		Seen("Do you want to leave the game?");
 		Do("key Escape");
 		Assert.True(Application.quitRequested);
 	}
@@ -170,11 +170,11 @@ public class MenuTests
 	{
 		Start(server: true);
 		Until(() => Drawn("banner7"));
-		Assert.True(Drawn("Rail Runner\n\nOur new train game is out: build the lines, beat the clock."));
+		Seen("Rail Runner\n\nOur new train game is out: build the lines, beat the clock.");
 		Assert.False(Drawn("PLAY"));
 		Tap("play");
 		Assert.True(Logged("[OpenURL] http://www.uplayonline.example/banner_server.php?id_producto=82&accion=click&id_banner=7"));
-		Assert.True(Drawn("PLAY"));
+		Seen("PLAY");
 		SetStatic(typeof(MainMenu), "fistTime", true);
 		Restart(server: true);
 		Assert.False(Drawn("banner7"));
@@ -182,7 +182,7 @@ public class MenuTests
 		SetStatic(typeof(MainMenu), "fistTime", true);
 		Restart(server: true);
 		Tap("no");
-		Assert.True(Drawn("PLAY"));
+		Seen("PLAY");
 	}
 
 	[Fact]

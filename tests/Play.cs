@@ -102,6 +102,12 @@ public static class Play
 	}
 
 	public static bool Drawn(string textOrTexture) { return Item(textOrTexture) != null; }
+	/// <summary>Asserts that the last frame drew each of these texts or textures.</summary>
+	public static void Seen(params string[] items)
+	{
+		foreach (string i in items) Assert.True(Drawn(i), "not drawn: " + i + "\n" + string.Join("\n", GUI.drawn));
+	}
+
 	public static int Count(string textOrTexture) { return GUI.drawn.Count(d => d.text == textOrTexture || d.texture == textOrTexture); }
 	public static bool Logged(string part) { return Debug.lines.Any(l => l.Contains(part)); }
 
@@ -109,7 +115,7 @@ public static class Play
 	public static void Tap(string textOrTexture)
 	{
 		DrawItem item = Item(textOrTexture);
-		Assert.True(item != null, "nothing drawn as " + textOrTexture + ":\n" + string.Join("\n", GUI.drawn));
+		Assert.True(item != null, "nothing drawn as " + textOrTexture + ":\n" + string.Join("\n", GUI.drawn) + string.Join("\n", Debug.lines.Where(l => l.StartsWith("Exception")).Take(2)));
 		Do("tap " + (int)(item.rect.x + item.rect.width / 2) + " " + (int)(item.rect.y + item.rect.height / 2));
 	}
 
@@ -117,10 +123,15 @@ public static class Play
 
 	public static string LevelScene(int world, int level) { return LevelSelection.LevelPath[world] + (level == 1 ? "intro" : level.ToString("00")); }
 
-	/// <summary>A new run in a level's scene, as the level menu loads it.</summary>
+	/// <summary>A new run that opens a level from the level menu, as a tap on its button does.</summary>
 	public static WorldUpdater StartLevel(int world = 0, int level = 1)
 	{
-		Start(LevelScene(world, level), false, world, level);
+		Start();
+		MainMenu.state = 4;
+		MainMenu.currentWorld = world;
+		MainMenu.currentLevel = level;
+		Application.LoadLevel(LevelScene(world, level));
+		Program.Run(1);
 		return Find<WorldUpdater>("Main Camera");
 	}
 
