@@ -153,7 +153,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void AndroidBackKeyStepsBackThenAsksToLeave()
+	public void AndroidBackKeyStepsBackPausesAndAsksToLeave()
 	{
 		Start();
 		Tap("PLAY");
@@ -163,6 +163,11 @@ public class MenuTests
 		Seen("Do you want to leave the game?");
 		Do("key Escape");
 		Assert.True(Application.quitRequested);
+		StartLevel();
+		Do("tap 640 400", "key Escape");
+		Assert.Equal(2, WorldUpdater.state);
+		Do("key Escape", "wait 1");
+		Assert.Equal("intro_level", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -170,7 +175,8 @@ public class MenuTests
 	{
 		Start(server: true);
 		Until(() => Drawn("banner7"));
-		Seen("Rail Runner\n\nOur new train game is out: build the lines, beat the clock.");
+		DrawItem text = Item("Rail Runner\n\nOur new train game is out: build the lines, beat the clock.");
+		Assert.True(text.rect.x >= Item("banner7").rect.xMax && text.rect.width > 0);
 		Assert.False(Drawn("PLAY"));
 		Tap("play");
 		Assert.True(Logged("[OpenURL] http://www.uplayonline.example/banner_server.php?id_producto=82&accion=click&id_banner=7"));
