@@ -8,7 +8,4 @@ public class UIButton : MonoBehaviour
 	public void SetControlState(CONTROL_STATE state) { controlState = state; }
 }
 
-public struct POINTER_INFO
-{
-	public Vector3 devicePos;
-}
+public struct POINTER_INFO { }

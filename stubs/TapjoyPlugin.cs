@@ -7,8 +7,10 @@ using UnityEngine;
 public static class TapjoyPlugin
 {
 	static int balance;
+#pragma warning disable CS0067 // the game handles these; the stand-in never fails and has no daily ad
 	public static event Action<int> getTapPointsSucceeded, spendTapPointsSucceeded;
 	public static event Action getTapPointsFailed, awardTapPointsSucceeded, awardTapPointsFailed, getDailyRewardAdSucceeded, getDailyRewardAdFailed;
+#pragma warning restore CS0067
 
 	/// <summary>For tests: a new run's balance.</summary>
 	public static void ResetForTest() { balance = 0; }

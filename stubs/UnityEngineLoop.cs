@@ -30,7 +30,6 @@ namespace UnityEngine
 		internal static Vector3? pendingTap;
 
 		public static void RegisterScene(string name, Action builder) { if (!scenes.ContainsKey(name)) sceneOrder.Add(name); scenes[name] = builder; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		/// <summary>Forgets every object, scene and time; for a new run in the same process (tests).</summary>
 		public static void Reset()

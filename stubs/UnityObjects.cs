@@ -174,10 +174,7 @@ namespace UnityEngine
 		internal override Component CloneFor(GameObject owner) { Renderer r = (Renderer)base.CloneFor(owner); r.shared = null; return r; }
 	}
 
-	public class Collider : Component
-	{
-		public bool isTrigger = true;
-	}
+	public class Collider : Component { }
 
 	public class BoxCollider : Collider
 	{
@@ -189,7 +186,6 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		/// <summary>The clip last played at a point; no sound device here.</summary>
 		public static AudioClip lastClipAtPoint;
