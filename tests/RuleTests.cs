@@ -254,6 +254,26 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void TrainsThatMeetDerailAndTheLevelIsLostThreeSecondsLater()
+	{
+		StartLevel();
+		GameObject other = new GameObject("other train");
+		other.tag = "Player";
+		other.transform.position = new Vector3(0, 0, -5);
+		other.transform.rotation = Quaternion.Euler(0, 180, 0);
+		other.AddComponent<BoxCollider>().size = new Vector3(1, 1, 2);
+		other.AddComponent<TrainMovement>();
+		TrainMovement train = Find<TrainMovement>("train");
+		Do("tap 640 400");
+		Until(() => train.descarrilado == 1);
+		Assert.Equal(0f, train.vel_act);
+		Assert.False(WorldUpdater.finished);
+		Until(() => WorldUpdater.finished, 4);
+		Assert.InRange(train.tiempo_descarrilado, 3, 3.1f);
+		Assert.Equal(1, WorldUpdater.end);
+	}
+
+	[Fact]
 	public void TheReplayTapsOnTimeAndIgnoresThePlayer()
 	{
 		StartLevel();
