@@ -23,8 +23,7 @@ public static class Program
 		{
 			if (Console.IsInputRedirected) Console.WriteLine("> " + line);
 			try { Execute(line); }
-			catch (FormatException) { Console.WriteLine(Help); }
-			catch (IndexOutOfRangeException) { Console.WriteLine(Help); }
+			catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { Console.WriteLine(Help); }
 		}
 	}
 

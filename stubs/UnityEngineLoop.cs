@@ -20,7 +20,7 @@ namespace UnityEngine
 		static readonly HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<string> sceneOrder = new List<string>();
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static bool building;
 		static int frameCount;
 		static string pendingScene;
@@ -31,7 +31,7 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action builder) { if (!scenes.ContainsKey(name)) sceneOrder.Add(name); scenes[name] = builder; }
 
-		/// <summary>Forgets every object, scene and time; for a new run in the same process (tests).</summary>
+		/// <summary>Forgets every object and starts time, input and the GUI anew; for a new run in the same process (tests).</summary>
 		public static void Reset()
 		{
 			objects.Clear(); toWake.Clear(); toDestroy.Clear(); coroutines.Clear(); touching.Clear();
@@ -61,27 +61,24 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls a message by name, whatever its visibility; an exception is logged, as Unity does.</summary>
-		public static object Invoke(MonoBehaviour b, string name, params object[] args)
+		internal static void Invoke(MonoBehaviour b, string name, params object[] args)
 		{
 			Type type = b.GetType();
-			if (!methods.TryGetValue((type, name), out MethodInfo m))
+			if (!methods.TryGetValue((type, name, args.Length), out MethodInfo m))
 			{
 				for (Type t = type; t != null && m == null; t = t.BaseType)
 					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 						.FirstOrDefault(mi => mi.Name == name && mi.GetParameters().Length <= args.Length);
-				methods[(type, name)] = m;
+				methods[(type, name, args.Length)] = m;
 			}
-			if (m == null) return null;
+			if (m == null) return;
 			try
 			{
-				object result = m.Invoke(b, args.Take(m.GetParameters().Length).ToArray());
-				if (result is IEnumerator routine) StartCoroutine(b, routine);
-				return result;
+				if (m.Invoke(b, args.Take(m.GetParameters().Length).ToArray()) is IEnumerator routine) StartCoroutine(b, routine);
 			}
 			catch (TargetInvocationException e)
 			{
 				Debug.Log("Exception in " + type.Name + "." + name + ": " + e.InnerException);
-				return null;
 			}
 		}
 
