@@ -174,7 +174,7 @@ public class MenuTests
 	public void CrossPromotionShowsOnceAndItsButtonsWork()
 	{
 		Start(server: true);
-		Until(() => Drawn("banner7"));
+		Until(() => Drawn("banner7"), Download);
 		DrawItem text = Item("Rail Runner\n\nOur new train game is out: build the lines, beat the clock.");
 		Assert.True(text.rect.x >= Item("banner7").rect.xMax && text.rect.width > 0);
 		Assert.False(Drawn("PLAY"));
@@ -196,7 +196,7 @@ public class MenuTests
 	{
 		Start(server: true);
 		AdvertPlugin plugin = Find<AdvertPlugin>("AdvertPlugin");
-		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(plugin));
+		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(plugin), Download);
 		for (int i = 0; i < 3; i++) plugin.ShowAdvert();
 		Assert.True(plugin.getMenuIsShowing());
 		Renderer display = GameObject.Find("advert_display").renderer;

@@ -84,6 +84,9 @@ public static class Play
 
 	public static void Do(params string[] commands) { foreach (string c in commands) Program.Execute(c); }
 
+	/// <summary>Simulated seconds to wait for a download: they run in real time, a millisecond or more a frame.</summary>
+	public const float Download = 120;
+
 	/// <summary>Runs frames until the condition holds, for at most so many seconds.</summary>
 	public static void Until(Func<bool> condition, float seconds = 20)
 	{

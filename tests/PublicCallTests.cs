@@ -11,13 +11,13 @@ public class PublicCallTests
 		Start(server: true);
 		MainMenu menu = Find<MainMenu>("MainMenu");
 		menu.OnGUIDownload();
-		Until(() => GetStatic(typeof(MainMenu), "assetBundle") != null);
+		Until(() => GetStatic(typeof(MainMenu), "assetBundle") != null, Download);
 		Assert.Equal(mobileIntegration.getPublicEncryptedFileName("era_industrial", 1), ((AssetBundle)GetStatic(typeof(MainMenu), "assetBundle")).name);
 		Restart();
 		SetStatic(typeof(MainMenu), "assetBundle", null);
 		menu = Find<MainMenu>("MainMenu");
 		menu.OnGUIDownload();
-		Until(() => { GUI.drawn.Clear(); menu.OnGUIDownload(); return Drawn("Some error occurred while downloading."); });
+		Until(() => { GUI.drawn.Clear(); menu.OnGUIDownload(); return Drawn("Some error occurred while downloading."); }, Download);
 	}
 
 	[Fact]

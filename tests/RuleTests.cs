@@ -205,7 +205,7 @@ public class RuleTests
 			}).ToArray();
 		});
 		Engine.LoadScene("advert_test");
-		Until(() => (bool)typeof(AdvertPlugin).GetField("m_doneFetchingAdverts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts));
+		Until(() => (bool)typeof(AdvertPlugin).GetField("m_doneFetchingAdverts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts), Download);
 		return adverts;
 	}
 
@@ -221,7 +221,7 @@ public class RuleTests
 		Assert.Equal(15, adverts.m_totalTapsToShowAdvert);
 		AdvertsFrom("override^true^totaltaps^2^location^" + png + "^percentage^1^link^L1^location^" + png + "^percentage^0^link^L2");
 		Assert.Equal(2, AdvertCount());
-		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts));
+		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts), Download);
 		adverts.ShowAdvert();
 		Assert.False(adverts.getMenuIsShowing());
 		adverts.ShowAdvert();
