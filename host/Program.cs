@@ -101,7 +101,7 @@ public static class Program
 			previous = item;
 		}
 		if (previous != null) Console.WriteLine(previous);
-		foreach (GameObject go in Engine.SceneObjects.Where(g => g.renderer && g.renderer.enabled))
+		foreach (GameObject go in Engine.LiveObjects().Where(g => g.renderer && g.renderer.enabled))
 			Console.WriteLine("Mesh    " + go.name + " at " + go.transform.position + " colour " + go.renderer.material.color
 				+ (go.renderer.material.mainTexture ? " tex=" + go.renderer.material.mainTexture.name : ""));
 	}

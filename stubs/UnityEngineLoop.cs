@@ -41,8 +41,8 @@ namespace UnityEngine
 		}
 
 		internal static void Register(GameObject go) { objects.Add(go); }
-		internal static IEnumerable<GameObject> LiveObjects() { return objects.Where(g => g.activeInHierarchy).ToList(); }
-		public static IEnumerable<GameObject> SceneObjects { get { return LiveObjects(); } }
+		/// <summary>The scene's active objects, as a copy that the caller may outlive changes to.</summary>
+		public static List<GameObject> LiveObjects() { return objects.Where(g => g.activeInHierarchy).ToList(); }
 
 		internal static void Created(Component c)
 		{
@@ -231,8 +231,6 @@ namespace UnityEngine
 			}
 		}
 
-		static IEnumerable<BoxCollider> Colliders() { return LiveObjects().SelectMany(g => g.GetComponents<BoxCollider>()).ToList(); }
-
 		static bool Overlap(BoxCollider a, BoxCollider b)
 		{
 			Vector3 ca = a.transform.position + a.center, sa = Vector3.Scale(a.size, a.transform.localScale) * 0.5f;
@@ -242,7 +240,7 @@ namespace UnityEngine
 
 		static void CheckTriggers()
 		{
-			List<BoxCollider> all = Colliders().ToList();
+			List<BoxCollider> all = LiveObjects().SelectMany(g => g.GetComponents<BoxCollider>()).ToList();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
