@@ -1,31 +1,48 @@
-// Stand-in for the Tapjoy offer-wall plug-in: it keeps this run's points balance (starting at 0) and
-// fires the game's events synchronously with it. No daily-reward ad is ever available and the
-// offer wall is not available here.
+// Stand-in for the Tapjoy offer-wall plug-in: it keeps the player's points balance (0 at first)
+// across starts in a file beside PlayerPrefs', as the service keeps it on the player's account, and
+// hands the game its events at a later frame, as the service's answers come later. No daily-reward
+// ad is ever available and the offer wall is not available here.
 using System;
+using System.IO;
 using UnityEngine;
 
 public static class TapjoyPlugin
 {
-	static int balance;
 #pragma warning disable CS0067 // the game handles these; the stand-in never fails and has no daily ad
 	public static event Action<int> getTapPointsSucceeded, spendTapPointsSucceeded;
 	public static event Action getTapPointsFailed, awardTapPointsSucceeded, awardTapPointsFailed, getDailyRewardAdSucceeded, getDailyRewardAdFailed;
 #pragma warning restore CS0067
 
-	/// <summary>For tests: a new run's balance.</summary>
+	static string FilePath { get { return Path.Combine(Application.persistentDataPath, "TapjoyPoints.txt"); } }
+
+	static int balance
+	{
+		get { return File.Exists(FilePath) ? int.Parse(File.ReadAllText(FilePath)) : 0; }
+		set
+		{
+			Directory.CreateDirectory(Application.persistentDataPath);
+			File.WriteAllText(FilePath, value.ToString());
+		}
+	}
+
+	/// <summary>For tests: a new player's balance.</summary>
 	public static void ResetForTest() { balance = 0; }
 
 	public static void RequestTapjoyConnect(string appId, string secretKey) { }
 	public static void SetUserID(string userId) { }
 	public static int QueryTapPoints() { return balance; }
 
-	public static void GetTapPoints() { getTapPointsSucceeded?.Invoke(balance); }
+	public static void GetTapPoints()
+	{
+		int answer = balance;
+		Engine.Later(() => getTapPointsSucceeded?.Invoke(answer));
+	}
 
 	public static void AwardTapPoints(int points)
 	{
 		balance += points;
 		Debug.Log("[tapjoy] awarded " + points + " points; balance " + balance);
-		awardTapPointsSucceeded?.Invoke();
+		Engine.Later(() => awardTapPointsSucceeded?.Invoke());
 	}
 
 	public static void SpendTapPoints(int points)
@@ -37,10 +54,11 @@ public static class TapjoyPlugin
 		}
 		balance -= points;
 		Debug.Log("[tapjoy] spent " + points + " points; balance " + balance);
-		spendTapPointsSucceeded?.Invoke(balance);
+		int answer = balance;
+		Engine.Later(() => spendTapPointsSucceeded?.Invoke(answer));
 	}
 
-	public static void GetDailyRewardAd() { getDailyRewardAdFailed?.Invoke(); }
+	public static void GetDailyRewardAd() { Engine.Later(() => getDailyRewardAdFailed?.Invoke()); }
 	public static void ShowDailyRewardAd() { }
 	public static void ShowOffers() { Debug.Log("[tapjoy] the offer wall is not available here"); }
 }

@@ -1,6 +1,8 @@
 // Stand-in for Unity's Resources, PlayerPrefs and WWW: resources come from the Resources folder
 // beside the program, preferences are kept in a file under Application.persistentDataPath, and WWW
-// fetches for real with HttpClient (which honours http_proxy) or reads a file:// address.
+// fetches for real with HttpClient (which honours http_proxy) or reads a file:// address. As in Unity,
+// a failure, a bad address included, shows in error, and bytes that are no image give a small blank
+// placeholder texture.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -83,7 +85,7 @@ namespace UnityEngine
 			this.url = url;
 			fetch = url.StartsWith("file://")
 				? Task.Run(() => File.ReadAllBytes(url.Substring("file://".Length)))
-				: client.GetByteArrayAsync(url);
+				: Task.Run(() => client.GetByteArrayAsync(url));
 		}
 
 		public bool isDone { get { return fetch.IsCompleted; } }
@@ -99,7 +101,15 @@ namespace UnityEngine
 		}
 		public byte[] bytes { get { return isDone && error == null ? fetch.Result : null; } }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
-		public Texture2D texture { get { return Texture2D.FromPng(bytes, Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath)); } }
+		/// <summary>The PNG that came, or a small blank placeholder when the bytes are no image.</summary>
+		public Texture2D texture
+		{
+			get
+			{
+				string name = Uri.TryCreate(url, UriKind.Absolute, out Uri address) ? Path.GetFileNameWithoutExtension(address.AbsolutePath) : "";
+				return Texture2D.FromPng(bytes, name) ?? new Texture2D(8, 8) { name = name };
+			}
+		}
 		public AssetBundle assetBundle { get { return bytes == null ? null : new AssetBundle { name = Path.GetFileName(url), bytes = bytes }; } }
 		public void Dispose() { }
 	}

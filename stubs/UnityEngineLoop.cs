@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's player loop, scene loading, time, input, triggers and the
 // Application/Screen/SystemInfo/Debug statics. The host (host/) registers the scene builders and
-// drives Engine.Frame with the player's taps, drags and keys.
+// drives Engine.Frame with the player's taps, drags and keys. Destroying an object sends OnDisable
+// and OnDestroy to all of its scripts before any of them reads as destroyed, as Unity does, and the
+// plug-in stand-ins hand their answers to the game at the start of a later frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,6 +19,7 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> toWake = new List<MonoBehaviour>();
 		static readonly List<Object> toDestroy = new List<Object>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		static readonly List<Action> later = new List<Action>();
 		static readonly HashSet<(BoxCollider, BoxCollider)> touching = new HashSet<(BoxCollider, BoxCollider)>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<string> sceneOrder = new List<string>();
@@ -34,7 +37,7 @@ namespace UnityEngine
 		/// <summary>Forgets every object and starts time, input and the GUI anew; for a new run in the same process (tests).</summary>
 		public static void Reset()
 		{
-			objects.Clear(); toWake.Clear(); toDestroy.Clear(); coroutines.Clear(); touching.Clear();
+			objects.Clear(); toWake.Clear(); toDestroy.Clear(); coroutines.Clear(); touching.Clear(); later.Clear();
 			pendingScene = null; pendingOperation = null; pendingTap = null;
 			Time.Reset(); Input.Reset(); GUI.Reset(); Application.Reset();
 			Random.source = new System.Random(1);
@@ -84,6 +87,9 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object o) { toDestroy.Add(o); }
 
+		/// <summary>Runs an action at the start of the next frame, as an outside service's answer that comes later.</summary>
+		internal static void Later(Action action) { later.Add(action); }
+
 		static void FlushDestroy()
 		{
 			while (toDestroy.Count > 0)
@@ -94,27 +100,26 @@ namespace UnityEngine
 				if (o is GameObject go)
 				{
 					foreach (Transform child in go.transform) toDestroy.Add(child.gameObject);
-					foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>().ToList()) Remove(b);
+					// As in Unity, the object's components are all still there while its scripts' OnDestroy runs.
+					foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>().ToList()) SendDestroy(b);
+					foreach (Component c in go.components) c.destroyed = true;
 					go.destroyed = true;
 					objects.Remove(go);
 				}
 				else if (o is Component c)
 				{
-					if (c is MonoBehaviour b) Remove(b);
+					if (c is MonoBehaviour b) SendDestroy(b);
 					c.destroyed = true;
 					c.gameObject.components.Remove(c);
 				}
 			}
 		}
 
-		static void Remove(MonoBehaviour b)
+		static void SendDestroy(MonoBehaviour b)
 		{
-			if (b.awoken)
-			{
-				if (b.enabled) Invoke(b, "OnDisable");
-				Invoke(b, "OnDestroy");
-			}
-			b.destroyed = true;
+			if (!b.awoken) return;
+			if (b.enabled) Invoke(b, "OnDisable");
+			Invoke(b, "OnDestroy");
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -190,6 +195,9 @@ namespace UnityEngine
 		{
 			frameCount++;
 			Time.Advance();
+			List<Action> answers = later.ToList();
+			later.Clear();
+			answers.ForEach(a => a());
 			foreach (MonoBehaviour b in Behaviours().Where(b => !b.started))
 			{
 				b.started = true;

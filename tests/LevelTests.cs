@@ -82,6 +82,7 @@ public class LevelTests
 		Assert.Equal(1, WorldUpdater.state);
 		Tap("pause");
 		Tap("reload");
+		Assert.True(Logged("end Level-Fail {Params=Industrial-Level_2-LevelExit-NumTaps-"));
 		Assert.Equal(0, WorldUpdater.state);
 		Assert.Equal(2, PlayerPrefs.GetInt("TriesLevel_0_2"));
 		Tap("pause");

@@ -105,6 +105,7 @@ public class MenuTests
 		Do("wait 1");
 		Assert.True(MainMenu.isWorldUnlocked(1));
 		Assert.Equal(0, TapjoyPlugin.QueryTapPoints());
+		Assert.Equal(0, LevelSelection.num_coins);
 		Assert.True(Logged("Tapjoy-CountryBought {Params=United Kingdom}"));
 		Assert.True(Logged("Shop-ItemBought {Params=tt_iap_unlock_levels_1_m}"));
 		Assert.False(Drawn("UNLOCK"));
@@ -189,6 +190,11 @@ public class MenuTests
 		Restart(server: true);
 		Tap("no");
 		Seen("PLAY");
+		mobileIntegration.id_banner = "9";
+		MainMenu menu = Find<MainMenu>("MainMenu");
+		menu.StartCoroutine(menu.downloadTexture());
+		Until(() => Drawn("banner9"), Download);
+		Assert.False(Logged("Exception"));
 	}
 
 	[Fact]

@@ -232,6 +232,10 @@ public class RuleTests
 		Assert.Equal(2, AdvertCount());
 		for (int i = 0; i < 15; i++) adverts.ShowAdvert();
 		Assert.Equal("advert_2", GameObject.Find("display").renderer.material.mainTexture.name);
+		AdvertsFrom("<html>");
+		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts), Download);
+		for (int i = 0; i < 15; i++) adverts.ShowAdvert();
+		Assert.True(adverts.getMenuIsShowing());
 	}
 
 	[Fact]
