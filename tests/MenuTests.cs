@@ -109,6 +109,14 @@ public class MenuTests
 		Assert.True(Logged("Tapjoy-CountryBought {Params=United Kingdom}"));
 		Assert.True(Logged("Shop-ItemBought {Params=tt_iap_unlock_levels_1_m}"));
 		Assert.False(Drawn("UNLOCK"));
+		TapjoyPlugin.AwardTapPoints(LevelSelection.all_unlock_price);
+		Tap("back");
+		Tap("back");
+		Tap("Full version");
+		Seen("You have 250 coins. Unlock all worlds for 250 coins?");
+		Tap("play");
+		Assert.True(MainMenu.allWorldsUnlocked());
+		Assert.Equal(0, TapjoyPlugin.QueryTapPoints());
 	}
 
 	[Fact]
@@ -132,6 +140,14 @@ public class MenuTests
 		Tap("UNLOCK ALL");
 		Assert.True(Logged("[billing] tt_iap_unlock_levels_all_m: no payment"));
 		Assert.False(MainMenu.allWorldsUnlocked());
+		StartLevel(1);
+		Tap("pause");
+		Tap("backlevels");
+		Do("wait 1");
+		Tap("UNLOCK");
+		Tap("UNLOCK");
+		Assert.True(Logged("[billing] tt_iap_unlock_levels_1_m: no payment"));
+		Assert.False(Logged("Exception"));
 	}
 
 	[Fact]

@@ -45,8 +45,6 @@ public class LevelSelection
 	
 	public static string getUrlCurrent()
 	{
-		if(GlobalData.isAmazon)
-			return "http://www.amazon.com/gp/mas/dl/android?p=com.galderen.trainztrouble";
 		return mobileIntegration.MARKET_URL;
 	}
 	

@@ -685,6 +685,15 @@ public class MainMenu : MonoBehaviour
 			}
 			
 			if(is_buying_all_by_tapjoy && alerta_result){
+				
+				for(int w = 1; w < LevelSelection.LevelCount.Length; w++){
+					if(!PlayerPrefs.HasKey("TJWorld"+w)){
+						PlayerPrefs.SetString("TJWorld"+w, EncDec.getWorldChain(w, "WORLD_CHAIN_SALT", SystemInfo.deviceUniqueIdentifier));
+					}
+				}
+				PlayerPrefs.Save();
+				TapjoyPlugin.SpendTapPoints(LevelSelection.all_unlock_price);
+				LevelSelection.num_coins -= LevelSelection.all_unlock_price;
 
 				string flurryTitle = "Tapjoy-AllBought";
 				string flurryParams = "Params#AllWorldPurchased";
@@ -1619,6 +1628,7 @@ public class MainMenu : MonoBehaviour
 				}
 				if (GUI.Button(rect_level,"",levelbuttonstyle) && !alerta_visible) {
 					AudioSource.PlayClipAtPoint(click_clip,transform.position);
+					world_selected_to_purchase = currentWorld;
 					//The key to see the price per world
 					if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
 						if (LevelSelection.num_coins >= LevelSelection.era_unlock_price) {
@@ -1694,6 +1704,7 @@ public class MainMenu : MonoBehaviour
 			if (GUI.Button(new Rect(Screen.width*0.445f,Screen.height*0.8f,Screen.width*0.3f,Screen.width*0.3f*tex_unlock.height/tex_unlock.width),"",levelbuttonstyle)) {
 				
 				AudioSource.PlayClipAtPoint(click_clip,transform.position);
+				world_selected_to_purchase = currentWorld;
 				
 				if (LevelSelection.num_coins >= LevelSelection.era_unlock_price) {
 					alerta_buttons = true;
