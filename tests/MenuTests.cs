@@ -218,7 +218,7 @@ public class MenuTests
 	{
 		Start(server: true);
 		AdvertPlugin plugin = Find<AdvertPlugin>("AdvertPlugin");
-		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(plugin), Download);
+		UntilAdvertImages(plugin);
 		for (int i = 0; i < 3; i++) plugin.ShowAdvert();
 		Assert.True(plugin.getMenuIsShowing());
 		Renderer display = GameObject.Find("advert_display").renderer;

@@ -99,6 +99,12 @@ public static class Play
 		Assert.True(condition(), "timed out waiting");
 	}
 
+	/// <summary>Runs frames until the advert plug-in has its images.</summary>
+	public static void UntilAdvertImages(AdvertPlugin plugin)
+	{
+		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(plugin), Download);
+	}
+
 	public static DrawItem Item(string textOrTexture)
 	{
 		return GUI.drawn.LastOrDefault(d => d.text == textOrTexture || d.texture == textOrTexture);

@@ -221,7 +221,7 @@ public class RuleTests
 		Assert.Equal(15, adverts.m_totalTapsToShowAdvert);
 		AdvertsFrom("override^true^totaltaps^2^location^" + png + "^percentage^1^link^L1^location^" + png + "^percentage^0^link^L2");
 		Assert.Equal(2, AdvertCount());
-		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts), Download);
+		UntilAdvertImages(adverts);
 		adverts.ShowAdvert();
 		Assert.False(adverts.getMenuIsShowing());
 		adverts.ShowAdvert();
@@ -233,7 +233,7 @@ public class RuleTests
 		for (int i = 0; i < 15; i++) adverts.ShowAdvert();
 		Assert.Equal("advert_2", GameObject.Find("display").renderer.material.mainTexture.name);
 		AdvertsFrom("<html>");
-		Until(() => !(bool)typeof(AdvertPlugin).GetField("m_stillToDownloadImages", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts), Download);
+		UntilAdvertImages(adverts);
 		for (int i = 0; i < 15; i++) adverts.ShowAdvert();
 		Assert.True(adverts.getMenuIsShowing());
 	}
