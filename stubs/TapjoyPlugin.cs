@@ -40,22 +40,24 @@ public static class TapjoyPlugin
 
 	public static void AwardTapPoints(int points)
 	{
-		balance += points;
-		Debug.Log("[tapjoy] awarded " + points + " points; balance " + balance);
+		int total = balance + points;
+		balance = total;
+		Debug.Log("[tapjoy] awarded " + points + " points; balance " + total);
 		Engine.Later(() => awardTapPointsSucceeded?.Invoke());
 	}
 
 	public static void SpendTapPoints(int points)
 	{
-		if (points > balance)
+		int had = balance;
+		if (points > had)
 		{
-			Debug.Log("[tapjoy] cannot spend " + points + " points; balance " + balance);
+			Debug.Log("[tapjoy] cannot spend " + points + " points; balance " + had);
 			return;
 		}
-		balance -= points;
-		Debug.Log("[tapjoy] spent " + points + " points; balance " + balance);
-		int answer = balance;
-		Engine.Later(() => spendTapPointsSucceeded?.Invoke(answer));
+		int left = had - points;
+		balance = left;
+		Debug.Log("[tapjoy] spent " + points + " points; balance " + left);
+		Engine.Later(() => spendTapPointsSucceeded?.Invoke(left));
 	}
 
 	public static void GetDailyRewardAd() { Engine.Later(() => getDailyRewardAdFailed?.Invoke()); }
