@@ -359,7 +359,10 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition { get; private set; }
 		static bool down, held;
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		/// <summary>A key press lasts this many frames (a tenth of a second), as a finger's does.</summary>
+		const int PressFrames = 6;
+		/// <summary>Each held key with the frames it is still held for.</summary>
+		static readonly Dictionary<KeyCode, int> keys = new Dictionary<KeyCode, int>();
 		internal static void Reset() { down = held = false; keys.Clear(); }
 
 		/// <summary>Puts the pointer at a GUI point (top-left origin); pressed marks this frame's press.</summary>
@@ -369,12 +372,18 @@ namespace UnityEngine
 			down = pressed;
 			held = holding;
 		}
-		public static void Press(KeyCode key) { keys.Add(key); }
-		internal static void EndFrame() { down = false; keys.Clear(); }
+		public static void Press(KeyCode key) { keys[key] = PressFrames; }
+		internal static void EndFrame()
+		{
+			down = false;
+			foreach (KeyCode key in keys.Keys.ToList())
+				if (--keys[key] == 0) keys.Remove(key);
+		}
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButton(int button) { return button == 0 && held; }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+		public static bool GetKey(KeyCode key) { return keys.ContainsKey(key); }
+		public static bool GetKeyDown(KeyCode key) { return keys.TryGetValue(key, out int left) && left == PressFrames; }
 	}
 
 	public static class Debug

@@ -145,6 +145,11 @@ public class LevelTests
 		Assert.Equal(2, MainMenu.currentLevel);
 		Assert.Equal(1, PlayerPrefs.GetInt("LevelComplete_0_1"));
 		Assert.Equal(2, PlayerPrefs.GetInt("skipsLeft"));
+		StartLevel(advertPlugin: false);
+		Tap("pause");
+		Tap("Skip (3 left)");
+		Do("wait 1");
+		Assert.Equal("industrial_02", Application.loadedLevelName);
 	}
 
 	[Fact]
@@ -196,6 +201,18 @@ public class LevelTests
 		Tap("reload");
 		Assert.Equal(4, PlayerPrefs.GetInt("TriesLevel_0_3"));
 		Assert.True(Drawn("Stuck? Watch the solution, or skip the level.") || Drawn("Tip: slow the trains down with the speed control."));
+		Do("key Escape", "wait 1");
+		Tap("1");
+		Do("wait 1");
+		Seen("The train stops at the station of its colour. Let every passenger board.");
+		StartLevel(0, 1, advertPlugin: false);
+		Seen("The train stops at the station of its colour. Let every passenger board.", "flecha3");
+		StartLevel(0, 2, advertPlugin: false);
+		Seen("Tap pause for solutions, speed controls and skips.");
+		StartLevel(0, 3, advertPlugin: false);
+		Do("wait 1");
+		Seen("Finish with as few taps as you can to earn three stars.");
+		Assert.False(Logged("Exception"));
 	}
 
 	[Fact]

@@ -132,14 +132,17 @@ public static class Play
 
 	public static string LevelScene(int world, int level) { return LevelSelection.LevelPath[world] + (level == 1 ? "intro" : level.ToString("00")); }
 
-	/// <summary>A new run that opens a level from the level menu, as a tap on its button does.</summary>
-	public static WorldUpdater StartLevel(int world = 0, int level = 1)
+	/// <summary>A new run that opens a level from the level menu, as a tap on its button does; without the advert plug-in if asked.</summary>
+	public static WorldUpdater StartLevel(int world = 0, int level = 1, bool advertPlugin = true)
 	{
 		Start();
 		MainMenu.state = 4;
 		MainMenu.currentWorld = world;
 		MainMenu.currentLevel = level;
 		Application.LoadLevel(LevelScene(world, level));
+		Engine.Frame();
+		// Before the level's scripts start: untagged, the plug-in is not found.
+		if (!advertPlugin) GameObject.FindWithTag("advertPlugin").tag = "Untagged";
 		Program.Run(1);
 		return Find<WorldUpdater>("Main Camera");
 	}

@@ -244,10 +244,14 @@ public class RuleTests
 		StartLevel();
 		TrainMovement train = Find<TrainMovement>("train");
 		train.color = 0;
+		// Its line ends inside the station, where it stands still.
+		GameObject.Find("line_end").transform.position = GameObject.Find("station").transform.position;
 		Do("tap 640 400");
 		Until(() => train.finalizado);
+		Do("wait 1");
 		Assert.False(train.finalizado_ok);
 		Assert.Equal(0, WorldUpdater.passengers_earned.Sum());
+		Assert.False(Logged("Exception"));
 		StartLevel();
 		train = Find<TrainMovement>("train");
 		train.is_wagon = true;

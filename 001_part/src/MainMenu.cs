@@ -604,7 +604,7 @@ public class MainMenu : MonoBehaviour
 			}
 			else if (Application.platform == RuntimePlatform.Android)
 			{
-				if (Input.GetKey(KeyCode.Escape))
+				if (Input.GetKeyDown(KeyCode.Escape))
 				{
 					if (state <= 2) {
 						if (Time.realtimeSinceStartup-time_start <= 1) return;

@@ -155,7 +155,7 @@ public class TrainstationPickup : MonoBehaviour {
 				flecha_rect.y = flecha_rect_y + Screen.height*0.01f*Mathf.Cos(Time.time*10);
 				GUI.DrawTexture(flecha_rect, flecha_tex);
 			}
-		}else if(Info_tutorial != string.Empty && WorldUpdater.state == 0 && WorldUpdater.tutorial_help == false && !advertPluginScript.getMenuIsShowing()){
+		}else if(Info_tutorial != string.Empty && WorldUpdater.state == 0 && WorldUpdater.tutorial_help == false && (!advertPluginScript || !advertPluginScript.getMenuIsShowing())){
 			cw = MainMenu.currentWorld;
 			cl = MainMenu.currentLevel;
 			if(!get_tries_tutorial){
@@ -191,7 +191,7 @@ public class TrainstationPickup : MonoBehaviour {
 		float tista = Time.realtimeSinceStartup - WorldUpdater.start_time;
 		// While the train is stopped, one passenger boards every 2 seconds until its colour's
 		// queue is empty.
-		if(train != null && train.vel_act == 0 && num_passengers_earned[train.color-1] < num_passengers[train.color-1] && Time.time - time_last_passenger > 2){
+		if(train != null && train.vel_act == 0 && train.color > 0 && num_passengers_earned[train.color-1] < num_passengers[train.color-1] && Time.time - time_last_passenger > 2){
 			AudioSource.PlayClipAtPoint(passenger_clip, transform.position);
 			// The next passenger to hide is the one at the index equal to the count already
 			// boarded.

@@ -41,7 +41,7 @@ public class Tutorial : MonoBehaviour {
 				WorldUpdater.destroyTutorial();
 				destroy_tutorial = false;
 			}
-		}else if(WorldUpdater.state == 0 && WorldUpdater.tutorial_help == false && !advertPluginScript.getMenuIsShowing()){
+		}else if(WorldUpdater.state == 0 && WorldUpdater.tutorial_help == false && (!advertPluginScript || !advertPluginScript.getMenuIsShowing())){
 			cw = MainMenu.currentWorld;
 			cl = MainMenu.currentLevel;
 			if(!get_tries_tutorial){

@@ -120,7 +120,7 @@ public class TutorialFlechaAlerta : MonoBehaviour {
 				GUI.DrawTexture(flecha_rect, flecha_tex);
 			}
 			if(Time.time-start_time > delayFlecha + 4) showing_flecha = false;
-		}else if(show_tutorial) if(WorldUpdater.state == 0 && WorldUpdater.tutorial_help == false && !advertPluginScript.getMenuIsShowing()){
+		}else if(show_tutorial) if(WorldUpdater.state == 0 && WorldUpdater.tutorial_help == false && (!advertPluginScript || !advertPluginScript.getMenuIsShowing())){
 			cw = MainMenu.currentWorld;
 			cl = MainMenu.currentLevel;
 			float tiempo_desde_inicio = Time.realtimeSinceStartup - WorldUpdater.start_time;

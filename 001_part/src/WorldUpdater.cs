@@ -588,6 +588,7 @@ public class WorldUpdater : MonoBehaviour {
 		
 		//Tutorial help
 		get_info_tutorial_help = false;
+		tutorial_help = false;
 		
 		if (flurryManager){
 			this.print("flurry is tr ue");
@@ -687,7 +688,7 @@ public class WorldUpdater : MonoBehaviour {
 		// On Android, back, home or menu returns to the level menu from the start prompt, the
 		// pause menu or the results. During play it pauses instead.
 		if(Application.platform == RuntimePlatform.Android
-				 && ( Input.GetKey(KeyCode.Home) || Input.GetKey(KeyCode.Escape)|| Input.GetKey(KeyCode.Menu) )){
+				 && ( Input.GetKeyDown(KeyCode.Home) || Input.GetKeyDown(KeyCode.Escape)|| Input.GetKeyDown(KeyCode.Menu) )){
 			if(state == 0){
 				AudioSource.PlayClipAtPoint(click_clip, transform.position);
 				MainMenu.last_state = 4;
@@ -1049,7 +1050,7 @@ public class WorldUpdater : MonoBehaviour {
 			state = 4;
 			
 			// With an advert pending, loads start only after the plugin's menu closes. Without
-			// one, the level-menu load starts straight away.
+			// one, the level-menu load or the move to the next level starts straight away.
 			if(advertPluginScript && show_advert_plugin)
 		    {
 		    	if(!advertPluginScript.getMenuIsShowing())
@@ -1080,6 +1081,12 @@ public class WorldUpdater : MonoBehaviour {
 					EndFlurryTimedEvents();
 					async = Application.LoadLevelAsync("intro_level");
 					load_async = false;
+				}
+				else if(load_next)
+				{
+					EndFlurryTimedEvents();
+					GoToNextLevel();
+					load_next = false;
 				}
 				
 		    	drawLoading(async);
