@@ -1,6 +1,7 @@
 // Stand-in for the iTween animation library: each tween is a component on its target that runs in
 // scaled time (ValueTo, MoveBy in the target's own space, PunchScale, Stop, Hash). The ease types the game names are linear,
-// easeOutQuad and easeOutElastic; any other runs linear.
+// easeOutQuad and easeOutElastic; any other runs linear. As in iTween, a MoveBy or PunchScale identical to one still
+// running on the target is not started again.
 using System;
 using System.Collections;
 using System.Linq;
@@ -13,7 +14,7 @@ public class iTween : MonoBehaviour
 	Hashtable args;
 	Vector3 start;
 	float elapsed;
-	bool begun;
+	bool begun, done;
 
 	public static Hashtable Hash(params object[] keysAndValues)
 	{
@@ -29,11 +30,13 @@ public class iTween : MonoBehaviour
 
 	public static void Stop(GameObject target)
 	{
-		foreach (iTween tween in target.GetComponents<iTween>().ToList()) Destroy(tween);
+		foreach (iTween tween in target.GetComponents<iTween>().ToList()) { tween.done = true; Destroy(tween); }
 	}
 
 	static void Add(GameObject target, Kind kind, Hashtable args)
 	{
+		if (kind != Kind.Value && target.GetComponents<iTween>().Any(t => !t.done && t.kind == kind && t.args.Count == args.Count
+			&& args.Keys.Cast<object>().All(k => t.args.ContainsKey(k) && Equals(t.args[k], args[k])))) return;
 		iTween tween = target.AddComponent<iTween>();
 		tween.kind = kind;
 		tween.args = args;
@@ -81,8 +84,9 @@ public class iTween : MonoBehaviour
 		else
 			transform.localScale = start + (Vector3)args["amount"] * (Mathf.Sin(t * (float)Math.PI * 4) * (1 - t));
 		if (t < 1) return;
+		done = Text("looptype") != "loop";
 		Message("oncomplete");
-		if (Text("looptype") == "loop") { elapsed = delay; begun = false; }
+		if (!done) { elapsed = delay; begun = false; }
 		else Destroy(this);
 	}
 }

@@ -71,12 +71,24 @@ public class PublicCallTests
 	public void AppoxeeInboxMessageSetsTheFlag()
 	{
 		Start();
-		AppoxeeInbox inbox = new GameObject("inbox").AddComponent<AppoxeeInbox>();
-		inbox.SetHasAppoxeeNumberChanged("true");
+		AppoxeeInbox inbox = null;
+		Engine.RegisterScene("inbox_test", () =>
+		{
+			GameObject go = new GameObject("inbox");
+			inbox = go.AddComponent<AppoxeeInbox>();
+			inbox.m_messageClosed = (Texture)Resources.Load("Buttons/no");
+			inbox.m_messageOpen = (Texture)Resources.Load("Buttons/play");
+		});
+		Engine.LoadScene("inbox_test");
+		Program.Run(0.1f);
+		Seen("no");
+		GameObject.Find("inbox").SendMessage("SetHasAppoxeeNumberChanged", "true");
 		Assert.True(GlobalData.m_hasAppoxeeNumberChanged);
 		inbox.SetHasAppoxeeNumberChanged("maybe");
 		Assert.True(GlobalData.m_hasAppoxeeNumberChanged);
-		inbox.SetHasAppoxeeNumberChanged("false");
+		Program.Run(0.1f);
+		Tap("play");
 		Assert.False(GlobalData.m_hasAppoxeeNumberChanged);
+		Seen("no");
 	}
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -236,6 +237,18 @@ public class RuleTests
 		UntilAdvertImages(adverts);
 		for (int i = 0; i < 15; i++) adverts.ShowAdvert();
 		Assert.True(adverts.getMenuIsShowing());
+		// Shares that leave part of the roll uncovered still show an advert.
+		AdvertsFrom("override^true^totaltaps^1^location^" + png + "^percentage^0^link^L1");
+		UntilAdvertImages(adverts);
+		adverts.ShowAdvert();
+		Assert.True(adverts.getMenuIsShowing());
+		// A comma-decimal device reads shares as the server writes them; a bad tap count is passed over.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { AdvertsFrom("override^true^location^" + png + "^percentage^0.5^link^L1^totaltaps^many"); }
+		finally { CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(0.5f, ((AdvertBase)((System.Collections.ArrayList)typeof(AdvertPlugin).GetField("m_adverts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts))[0]).m_percentage);
+		Assert.Equal(15, adverts.m_totalTapsToShowAdvert);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -23,6 +24,7 @@ public class AdvertPlugin : MonoBehaviour
 	private bool m_overrideAdverts 			= false;		//use data returned from fetchAdvertDataURL to override the in/Advert arrays...
 	private int m_totalAdverts 				= 0;
 	private bool m_stillToDownloadImages 	= true;
+	private int m_imagesStillDownloading	= 0;
 	private ArrayList m_adverts 			= new ArrayList();
 
 	private int m_advertIndex				= -1;
@@ -195,6 +197,7 @@ public class AdvertPlugin : MonoBehaviour
 			&& !m_useDefaultAdverts )
 		{
 			//download the images and assign them to each AdvertBase...
+			m_imagesStillDownloading = m_adverts.Count;
 			foreach( AdvertBase ab in m_adverts )
 			{
 				StartCoroutine( GetImage( ab ) );
@@ -214,9 +217,10 @@ public class AdvertPlugin : MonoBehaviour
 			&& m_adverts.Count > 0 )
 		{			
 			// Example with shares 0.2, 0.5, 0.3: a roll of 0.6 passes 0.2 and stops at 0.7,
-			// picking the second entry.
+			// picking the second entry. A roll above every share picks the last entry.
 			float percentageChance 	= Random.Range( 0.0f, 1.0f );
 			float ABPercentage 		= 0;
+			m_advertIndex			= m_adverts.Count-1;
 			for( int i=0; i<m_adverts.Count; i++ )
 			{			
 				AdvertBase selectedAB = m_adverts[ i ] as AdvertBase;
@@ -261,10 +265,8 @@ public class AdvertPlugin : MonoBehaviour
 			a_AB.m_texture 		= www.texture;			
 		}
 
-		// Downloads count as complete when the last entry in the list finishes; other entries are
-		// not counted.
-		AdvertBase lastAB = m_adverts[ m_adverts.Count-1 ] as AdvertBase;
-		if( a_AB == lastAB )
+		// Downloads count as complete when every entry's download has finished.
+		if( --m_imagesStillDownloading == 0 )
 		{
 			//download images for all AdvertBase...
 			m_stillToDownloadImages = false;				
@@ -377,7 +379,9 @@ public class AdvertPlugin : MonoBehaviour
 				            {
 				            	print( "strValue: " + strValue );
 				            }				            
-				            m_totalTapsToShowAdvert	= int.Parse( strValue );
+				            int totalTaps;
+				            if( int.TryParse( strValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out totalTaps ) )
+				            	m_totalTapsToShowAdvert	= totalTaps;
 				        }
 		                else if( strKey == "percentage" )
 		                {
@@ -386,7 +390,7 @@ public class AdvertPlugin : MonoBehaviour
 				            {
 				            	print( "strValue: " + strValue );
 				            }
-				            percentage  = float.Parse( strValue );
+				            float.TryParse( strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out percentage );
 				        }
 		                else if( strKey == "link" )
 		                {
@@ -414,11 +418,12 @@ public class AdvertPlugin : MonoBehaviour
 				            {
 				            	print( "strValue: " + strValue );
 				            }
-				            // Clears the list, so "override" has to come before the entries it
+				            // "true" clears the list, so "override" has to come before the entries it
 				            // should keep.
-				            m_overrideAdverts   = bool.Parse( strValue );
+				            bool.TryParse( strValue, out m_overrideAdverts );
 				            //also reset it...
-				            m_adverts.Clear();
+				            if( m_overrideAdverts )
+				            	m_adverts.Clear();
 				        }
 				        strKey                  = string.Empty;                        
 					}
@@ -441,6 +446,9 @@ public class AdvertPlugin : MonoBehaviour
 			if( IsConnectedToInternet() )
 			{
 				m_useDefaultAdverts = false;
+				// The new list starts again from the defaults, as in Awake.
+				m_adverts.Clear();
+				m_adverts.AddRange( m_advertDefaults );
 				// FetchAdverts clears m_doneFetchingAdverts first, so Update waits for the new
 				// list before downloading again.
 				StartCoroutine( FetchAdverts() );
@@ -458,6 +466,7 @@ public class AdvertPlugin : MonoBehaviour
 	
 	public void RefreshCheckInternetConnection()
 	{
+		m_isConnectedToInternet = false;
 		if( iPhoneSettings.internetReachability == iPhoneNetworkReachability.ReachableViaWiFiNetwork 
 			|| iPhoneSettings.internetReachability == iPhoneNetworkReachability.ReachableViaCarrierDataNetwork )
 		{

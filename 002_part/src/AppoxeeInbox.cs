@@ -26,9 +26,6 @@ public class AppoxeeInbox : MonoBehaviour
 
 	void Awake()
 	{
-		//Destroy the Instance since it's no longer needed for this
-		Destroy(this);
-		
 		if (m_messageClosed && m_messageOpen) //Just to make sure we have this inside our project
 		{
 			//our inbox button will be a in the upper left corner...

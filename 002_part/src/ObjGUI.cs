@@ -22,7 +22,7 @@ public class ObjGUI : MonoBehaviour
 				"time", m_hitPunchTransitionTime,
 				"looptype", m_loopOption,
 				"easetype", m_easeType,
-				"oncomplete", "PathingEnded"
+				"oncomplete", "PunchStopped"
 				));
 		}
 
@@ -52,7 +52,7 @@ public class ObjGUI : MonoBehaviour
 				"time", m_hitPunchTransitionTime,
 				"looptype", m_loopOption,
 				"easetype", m_easeType,
-				"oncomplete", "PathingEnded"
+				"oncomplete", "PunchStopped"
 				));
 		}
 	}
@@ -89,7 +89,7 @@ public class ObjGUI : MonoBehaviour
 			"time", m_hitPunchTransitionTime,
 			"looptype", m_loopOption,
 			"easetype", m_easeType,
-			"oncomplete", "PathingEnded"
+			"oncomplete", "PunchStopped"
 			));
 	}
 	
