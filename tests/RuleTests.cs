@@ -210,7 +210,7 @@ public class RuleTests
 		return adverts;
 	}
 
-	static int AdvertCount() { return ((System.Collections.ArrayList)typeof(AdvertPlugin).GetField("m_adverts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts)).Count; }
+	static System.Collections.ArrayList AdvertList() { return (System.Collections.ArrayList)typeof(AdvertPlugin).GetField("m_adverts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts); }
 
 	[Fact]
 	public void AdvertListsParseAndTheWeightedPickShowsAfterTheTaps()
@@ -218,10 +218,10 @@ public class RuleTests
 		Start();
 		string png = "file://" + Path.Combine(System.AppContext.BaseDirectory, "Resources", "Textures", "advert_1.png");
 		AdvertsFrom("location^" + png + "^percentage^0^link^L1");
-		Assert.Equal(3, AdvertCount());
+		Assert.Equal(3, AdvertList().Count);
 		Assert.Equal(15, adverts.m_totalTapsToShowAdvert);
 		AdvertsFrom("override^true^totaltaps^2^location^" + png + "^percentage^1^link^L1^location^" + png + "^percentage^0^link^L2");
-		Assert.Equal(2, AdvertCount());
+		Assert.Equal(2, AdvertList().Count);
 		UntilAdvertImages(adverts);
 		adverts.ShowAdvert();
 		Assert.False(adverts.getMenuIsShowing());
@@ -230,7 +230,7 @@ public class RuleTests
 		Do("tap 640 600");
 		Assert.True(Logged("[OpenURL] L1"));
 		AdvertsFrom("");
-		Assert.Equal(2, AdvertCount());
+		Assert.Equal(2, AdvertList().Count);
 		for (int i = 0; i < 15; i++) adverts.ShowAdvert();
 		Assert.Equal("advert_2", GameObject.Find("display").renderer.material.mainTexture.name);
 		AdvertsFrom("<html>");
@@ -247,7 +247,7 @@ public class RuleTests
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try { AdvertsFrom("override^true^location^" + png + "^percentage^0.5^link^L1^totaltaps^many"); }
 		finally { CultureInfo.CurrentCulture = culture; }
-		Assert.Equal(0.5f, ((AdvertBase)((System.Collections.ArrayList)typeof(AdvertPlugin).GetField("m_adverts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(adverts))[0]).m_percentage);
+		Assert.Equal(0.5f, ((AdvertBase)AdvertList()[0]).m_percentage);
 		Assert.Equal(15, adverts.m_totalTapsToShowAdvert);
 	}
 
