@@ -311,14 +311,12 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		/// <summary>One stable id for this machine.</summary>
-		public static string deviceUniqueIdentifier
+		/// <summary>One stable id for this machine, read once.</summary>
+		public static readonly string deviceUniqueIdentifier = MachineId();
+		static string MachineId()
 		{
-			get
-			{
-				string id = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
-				return id.Length > 0 ? id : Environment.MachineName;
-			}
+			string id = File.Exists("/etc/machine-id") ? File.ReadAllText("/etc/machine-id").Trim() : Environment.MachineName;
+			return id.Length > 0 ? id : Environment.MachineName;
 		}
 	}
 
