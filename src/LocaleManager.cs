@@ -109,9 +109,9 @@ public class LocaleManager {
         {
             // Each label replaces every "[label]" tag. For example, "Hi [name]" with name=Ann
             // gives "Hi Ann".
-            foreach (string keys in labels.Keys)
+            foreach (string label in labels.Keys)
             {
-                literal = literal.Replace("[" + keys + "]", labels[keys]);
+                literal = literal.Replace("[" + label + "]", labels[label]);
             }
         }
 

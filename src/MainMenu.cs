@@ -22,7 +22,7 @@ public class MainMenu : MonoBehaviour
 	GUIStyle buttonstyle, playbuttonstyle, logostyle;
 	int audio_active;
 	[System.NonSerialized]
-	private static bool fistTime = true;
+	private static bool firstTime = true;
 	
 	[System.NonSerialized]
 	public static int state;
@@ -525,7 +525,7 @@ public class MainMenu : MonoBehaviour
 		
 		mobileIntegration.hideAd();
 		
-		if (fistTime) {
+		if (firstTime) {
 			GlobalData.notGeniune = !checkGenuineVersion();
 			
 			int numExecutions = PlayerPrefs.GetInt("NumExecutions", 0);
@@ -539,7 +539,7 @@ public class MainMenu : MonoBehaviour
 			mobileIntegration.GetCrossPromotion();
 			if (mobileIntegration.id_banner != "") StartCoroutine(downloadTexture());
 			
-			fistTime = false;
+			firstTime = false;
 		}
 		
 		advertPlugin = GameObject.FindWithTag("advertPlugin");

@@ -506,9 +506,9 @@ public class WorldUpdater : MonoBehaviour {
 			
 		// y is minus half the height, so only the lower half of the HUD backing shows at the top
 		// edge.
-		float heigth = Screen.width*0.5f*tex_ready3.height/tex_ready3.width;
-		rect_bg3 = new Rect(Screen.width - Screen.width*0.52f, -heigth*0.5f, 
-			Screen.width*0.52f, heigth);
+		float height = Screen.width*0.5f*tex_ready3.height/tex_ready3.width;
+		rect_bg3 = new Rect(Screen.width - Screen.width*0.52f, -height*0.5f, 
+			Screen.width*0.52f, height);
 		
 		// checkFinal inspects only the objects tagged "Player" found here, and each of them must
 		// carry a TrainMovement.
@@ -1775,22 +1775,22 @@ public class WorldUpdater : MonoBehaviour {
 	{
 		if(playerPrefsManager.GetIsSolutionBought(MainMenu.currentWorld, MainMenu.currentLevel) == 0)
 		{
-			float time_18;
+			float fade_time;
 			float r;
 			if (show)
 			{
-				// time_18 counts from second 1 of the cycle, so r = time_18-1 is 0 at second 2 and
-				// 1 at second 3. The fade-out goes from 1 at second 8 to 0 at second 9.
-				time_18 = Time.realtimeSinceStartup - (start_time_solution + 1);
+				// fade_time counts from second 1 of the cycle, so r = fade_time-1 is 0 at second 2
+				// and 1 at second 3. The fade-out goes from 1 at second 8 to 0 at second 9.
+				fade_time = Time.realtimeSinceStartup - (start_time_solution + 1);
 				r = 0;
-				if (time_18 >= 2) r = 1;
-				else r = (time_18-1)*1;
+				if (fade_time >= 2) r = 1;
+				else r = (fade_time-1)*1;
 			}
 			else
 			{
-				time_18 = Time.realtimeSinceStartup - (start_time_solution + 8);
+				fade_time = Time.realtimeSinceStartup - (start_time_solution + 8);
 				r = 1;
-				if (time_18 < 1) r -= time_18;
+				if (fade_time < 1) r -= fade_time;
 				else r = 0;
 			}
 			GUI.color = new Color(1,1,1,r);
@@ -1854,21 +1854,21 @@ public class WorldUpdater : MonoBehaviour {
 		MainMenu.default_anchor = TextAnchor.MiddleCenter;
 		if (playerPrefsManager.GetIsSpeedSelectorBought(MainMenu.currentWorld, MainMenu.currentLevel) == 0 && !speedControlUnlockedInToStart)
 		{
-			float time_27;
+			float fade_time;
 			float r;
 			if (show)
 			{
-				// r = time_27-1 is 0 at 1 s and 1 at 2 s. The fade-out runs from 7 s to 8 s.
-				time_27 = Time.realtimeSinceStartup - start_time_slowmotion;
+				// r = fade_time-1 is 0 at 1 s and 1 at 2 s. The fade-out runs from 7 s to 8 s.
+				fade_time = Time.realtimeSinceStartup - start_time_slowmotion;
 				r = 0;
-				if (time_27 >= 2) r = 1;
-				else r = (time_27-1)*1;
+				if (fade_time >= 2) r = 1;
+				else r = (fade_time-1)*1;
 			}
 			else
 			{
-				time_27 = Time.realtimeSinceStartup - (start_time_slowmotion + 7);
+				fade_time = Time.realtimeSinceStartup - (start_time_slowmotion + 7);
 				r = 1;
-				if (time_27 < 1) r -= time_27;
+				if (fade_time < 1) r -= fade_time;
 				else r = 0;
 			}
 			GUI.color = new Color(1,1,1,r);

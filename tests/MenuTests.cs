@@ -198,11 +198,11 @@ public class MenuTests
 		Tap("play");
 		Assert.True(Logged("[OpenURL] http://www.uplayonline.example/banner_server.php?id_producto=82&accion=click&id_banner=7"));
 		Seen("PLAY");
-		SetStatic(typeof(MainMenu), "fistTime", true);
+		SetStatic(typeof(MainMenu), "firstTime", true);
 		Restart(server: true);
 		Assert.False(Drawn("banner7"));
 		PlayerPrefs.DeleteAll();
-		SetStatic(typeof(MainMenu), "fistTime", true);
+		SetStatic(typeof(MainMenu), "firstTime", true);
 		Restart(server: true);
 		Tap("no");
 		Seen("PLAY");

@@ -57,7 +57,7 @@ public static class Play
 		GlobalData.unlockAllLevels = 0;
 		LevelSelection.num_coins = 0;
 		mobileIntegration.id_banner = "";
-		SetStatic(typeof(MainMenu), "fistTime", server);
+		SetStatic(typeof(MainMenu), "firstTime", server);
 		SetStatic(typeof(MainMenu), "alerta_visible", false);
 		SetStatic(typeof(MainMenu), "last_level_show_info_purchase", false);
 		foreach (string f in new[] { "scrollOffset", "scrollCurrent", "scrollDest" }) SetStatic(typeof(MainMenu), f, 0f);
