@@ -81,7 +81,7 @@ public class AdvertPlugin : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{		
-		aspectRatio = (float)Screen.width / (float)Screen.height;
+		aspectRatio = (float)Screen.width / Screen.height;
 		// closeBtnRect holds fractions of the screen size. Ratios below 1.51 (4:3 = 1.33, 3:2 =
 		// 1.5) move the button to 91% of the width; wider screens keep the inspector value.
 		if( aspectRatio < 1.51 ) 

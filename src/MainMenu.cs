@@ -170,19 +170,19 @@ public class MainMenu : MonoBehaviour
 	{
 		if (alerta_visible) {
 			GUI.enabled = true;
-			GUI.color = new Color((float)0,(float)0,(float)0,0.75f);
+			GUI.color = new Color(0,0,0,0.75f);
 			buttonstyle.normal.background = (Texture2D)tex_pausebg;
 			GUI.Box(rect_bg,"",buttonstyle);
-			GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+			GUI.color = new Color(1,1,1,1);
 			float ms = 0.2f;
 			if (close_button) {
-				showLabel(Screen.width*ms,Screen.height*ms*1.5f,Screen.width*(1-2*ms),Screen.height*(1-3*ms),(int)40,alerta_text);
+				showLabel(Screen.width*ms,Screen.height*ms*1.5f,Screen.width*(1-2*ms),Screen.height*(1-3*ms),40,alerta_text);
 			}
 			else {
-				showLabel(Screen.width*ms,Screen.height*ms,Screen.width*(1-2*ms),Screen.height*(1-3*ms),(int)40,alerta_text);
+				showLabel(Screen.width*ms,Screen.height*ms,Screen.width*(1-2*ms),Screen.height*(1-3*ms),40,alerta_text);
 			}
 			buttonstyle.normal.background = null;
-			GUI.Window(0,new Rect((float)0,(float)0,(float)Screen.width,(float)Screen.height),showAlertaWindow,"",buttonstyle);
+			GUI.Window(0,new Rect(0,0,Screen.width,Screen.height),showAlertaWindow,"",buttonstyle);
 		}
 	}
 
@@ -578,7 +578,7 @@ public class MainMenu : MonoBehaviour
 		
 		// generar los rect
 		float w = Screen.width*0.4f;
-		float h = ((float)txtBanner.height)*w/((float)txtBanner.width);
+		float h = txtBanner.height*w/txtBanner.width;
 		float lh = (Screen.height-h)/2;
 		rectBanner = new Rect(Screen.width*0.05f, lh, w, h);
 		rectTextBanner = new Rect(rectBanner.xMax + Screen.width*0.05f, lh, Screen.width*0.45f, h);
@@ -652,7 +652,7 @@ public class MainMenu : MonoBehaviour
 						scrolling = false;
 						scrollOffset += scrollCurrent;
 						scrollCurrent = 0;
-						float cw = (float)scrollOffset/(bw_w+bm);
+						float cw = scrollOffset/(bw_w+bm);
 						if (cw-lastCw < -0.1f) cw = lastCw-1;
 						else if (cw-lastCw < 0) cw = lastCw;
 						if (cw-lastCw > 0.1f) cw = lastCw+1;
@@ -816,7 +816,7 @@ public class MainMenu : MonoBehaviour
 					// go to world after show info purchase
 					if ((last_state == 11 || last_state == 12) && world_unlocked && currentLevel < LevelSelection.LevelsUnlocked[currentWorld]) {
 						default_anchor = TextAnchor.MiddleCenter;
-						showLabel(0,Screen.height*0.4f,Screen.width,Screen.height*0.1f,(int)60,LocaleManager.getLiteral("LOADING"));
+						showLabel(0,Screen.height*0.4f,Screen.width,Screen.height*0.1f,60,LocaleManager.getLiteral("LOADING"));
 						
 						if (t < 1) alpha = (t-0.5f)*2;
 						else alpha = 1;
@@ -850,10 +850,10 @@ public class MainMenu : MonoBehaviour
 				}
 				
 				if(GlobalData.isLite){
-					showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.25f,(int)24,LocaleManager.getLiteral("GOTO_FULL"));
+					showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.25f,24,LocaleManager.getLiteral("GOTO_FULL"));
 				}
 				else{
-					showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.25f,(int)24,LocaleManager.getLiteral("CONGRATULATIONS_GAME_COMPLETE"));
+					showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.25f,24,LocaleManager.getLiteral("CONGRATULATIONS_GAME_COMPLETE"));
 				}
 				
 				GUI.color = new Color(1,1,1,alpha);
@@ -882,7 +882,7 @@ public class MainMenu : MonoBehaviour
 					}
 				}
 				
-				showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.25f,(int)24,LocaleManager.getLiteral("VERSION_NOT_GENUINE"));
+				showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.25f,24,LocaleManager.getLiteral("VERSION_NOT_GENUINE"));
 				
 				GUI.color = new Color(1,1,1,alpha);
 				buttonstyle.normal.background = (Texture2D)tex_backbutton;
@@ -932,12 +932,12 @@ public class MainMenu : MonoBehaviour
 				if (GUI.Button(rect_preview,"",buttonstyle)) {
 					show_preview_full = false;
 				}
-				showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.2f,(int)24,LocaleManager.getLiteral("PREVIEW_FULL"));
+				showLabel(rect_preview.xMin+rect_preview.width*0.1f,rect_preview.yMin+rect_preview.height*0.1f,rect_preview.width*0.8f,rect_preview.height*0.2f,24,LocaleManager.getLiteral("PREVIEW_FULL"));
 			}
 			// Loading
 			else if (async != null && !async.isDone) {
 				default_anchor = TextAnchor.MiddleCenter;
-				showLabel(0,Screen.height*0.4f,Screen.width,Screen.height*0.1f,(int)60,LocaleManager.getLiteral("LOADING"));
+				showLabel(0,Screen.height*0.4f,Screen.width,Screen.height*0.1f,60,LocaleManager.getLiteral("LOADING"));
 			}
 		}
 	}
@@ -962,12 +962,12 @@ public class MainMenu : MonoBehaviour
 				Application.OpenURL("http://play.google.com/store/apps/details?id=com.uplayonline.traincrisis");
 			}
 			default_anchor = TextAnchor.LowerCenter;
-			showLabel(rect_tc_version_credits.x, rect_tc_version_credits.y, rect_tc_version_credits.width, rect_tc_version_credits.height*0.92f, (int)24, LocaleManager.getLiteral("GET_TRAIN_CRISIS"));
+			showLabel(rect_tc_version_credits.x, rect_tc_version_credits.y, rect_tc_version_credits.width, rect_tc_version_credits.height*0.92f, 24, LocaleManager.getLiteral("GET_TRAIN_CRISIS"));
 		}
 		
 		GUI.color = new Color(1,1,1,anim_alpha);
 		
-		default_color = new Color((float)0,0.44313726f,0.69803923f);
+		default_color = new Color(0,0.44313726f,0.69803923f);
 		default_anchor = TextAnchor.LowerCenter;
 		showLabel(0, Screen.height*0.5f, Screen.width, Screen.height*0.1f, 42, LocaleManager.getLiteral(titles[current]));
 		
@@ -1000,7 +1000,7 @@ public class MainMenu : MonoBehaviour
 			gameObject,
 			new Hashtable {
 				{"from",1f},
-				{"to",(float)0},
+				{"to",0f},
 				{"onupdate","startAnimUpdate"},
 				{"oncomplete","startAnimComplete"},
 				{"onstart","start2AnimAlpha"},
@@ -1012,7 +1012,7 @@ public class MainMenu : MonoBehaviour
 		iTween.ValueTo(
 			gameObject,
 			new Hashtable {
-				{"from",(float)0},
+				{"from",0f},
 				{"to",1f},
 				{"onupdate","startAnimAlpha"},
 				{"onstart","start2AnimAlpha"},
@@ -1037,7 +1037,7 @@ public class MainMenu : MonoBehaviour
 			gameObject,
 			new Hashtable {
 				{"from",1f},
-				{"to",(float)0},
+				{"to",0f},
 				{"onupdate","startAnimUpdate"},
 				{"onstart","start2AnimAlpha"},
 				{"oncomplete","startAnimComplete"},
@@ -1050,7 +1050,7 @@ public class MainMenu : MonoBehaviour
 		iTween.ValueTo(
 			gameObject,
 			new Hashtable {
-				{"from",(float)0},
+				{"from",0f},
 				{"to",1f},
 				{"onstart","start2AnimAlpha"},
 				{"onupdate","startAnimAlpha"},
@@ -1201,7 +1201,7 @@ public class MainMenu : MonoBehaviour
 							}
 						}
 						default_anchor = TextAnchor.LowerCenter;
-						showLabel(rect_full_version.x, rect_full_version.y, rect_full_version.width, rect_full_version.height*0.92f, (int)28, LocaleManager.getLiteral("BUY_TRAIN_CLASSIC"));
+						showLabel(rect_full_version.x, rect_full_version.y, rect_full_version.width, rect_full_version.height*0.92f, 28, LocaleManager.getLiteral("BUY_TRAIN_CLASSIC"));
 					}else{
 						buttonstyle.normal.background = (Texture2D)tex_full_version;
 						if (GUI.Button(new Rect(rect_train_crisis_version.x, rect_train_crisis_version.y, rect_train_crisis_version.width,rect_train_crisis_version.height),"",buttonstyle)) {
@@ -1215,7 +1215,7 @@ public class MainMenu : MonoBehaviour
 
 						}
 						default_anchor = TextAnchor.LowerCenter;
-						showLabel(rect_train_crisis_version.x, rect_train_crisis_version.y, rect_train_crisis_version.width, rect_train_crisis_version.height*0.92f, (int)24, LocaleManager.getLiteral("GET_TRAIN_CRISIS"));
+						showLabel(rect_train_crisis_version.x, rect_train_crisis_version.y, rect_train_crisis_version.width, rect_train_crisis_version.height*0.92f, 24, LocaleManager.getLiteral("GET_TRAIN_CRISIS"));
 					}					
 				}
 			}
@@ -1230,13 +1230,13 @@ public class MainMenu : MonoBehaviour
 		
 		if (!alerta_visible && mobileIntegration.id_banner!="") {
 			GUI.enabled = true;
-			GUI.color = new Color((float)0,(float)0,(float)0,0.75f);
+			GUI.color = new Color(0,0,0,0.75f);
 			
 			// draw a little bit transparent
 			buttonstyle.normal.background = (Texture2D)tex_renmetra;
 			GUI.Box(rect_full, "", buttonstyle);
 			
-			GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+			GUI.color = new Color(1,1,1,1);
 			
 			if (txtBanner != null)
 				GUI.DrawTexture(rectBanner,txtBanner);
@@ -1567,7 +1567,7 @@ public class MainMenu : MonoBehaviour
 						GUI.Button(rect_star,"",levelbuttonstyle);
 						if (state == 4) {
 							default_anchor = TextAnchor.MiddleLeft;
-							showLabel(rect_level.xMin+bw*0.26f, rect_level.yMax-bw*0.15f, rect_level.width, bw*0.15f, (int)18, LocaleManager.getLiteral("STARS_NEEDED_2", "stars", ""+LevelSelection.LevelStarsNeeded[currentWorld][i]));
+							showLabel(rect_level.xMin+bw*0.26f, rect_level.yMax-bw*0.15f, rect_level.width, bw*0.15f, 18, LocaleManager.getLiteral("STARS_NEEDED_2", "stars", ""+LevelSelection.LevelStarsNeeded[currentWorld][i]));
 						}
 					}
 				}
@@ -1585,7 +1585,7 @@ public class MainMenu : MonoBehaviour
 						GUI.Button(rect_star,"",levelbuttonstyle);
 						if (state == 4) {
 							default_anchor = TextAnchor.MiddleLeft;
-							showLabel(rect_level.xMin+bw*0.25f, rect_level.yMax-bw*0.15f, rect_level.width, bw*0.15f, (int)14, LocaleManager.getLiteral("STARS_NEEDED", "stars", ""+LevelSelection.LevelStarsNeeded[currentWorld][i]));
+							showLabel(rect_level.xMin+bw*0.25f, rect_level.yMax-bw*0.15f, rect_level.width, bw*0.15f, 14, LocaleManager.getLiteral("STARS_NEEDED", "stars", ""+LevelSelection.LevelStarsNeeded[currentWorld][i]));
 						}
 					}
 					else {
@@ -1655,7 +1655,7 @@ public class MainMenu : MonoBehaviour
 					levelbuttonstyle.normal.background = (Texture2D)tex_star;
 					GUI.Button(rect_star,"",levelbuttonstyle);
 					default_anchor = TextAnchor.MiddleLeft;
-					if (state == 4) showLabel(rect_level.xMin+bw*0.25f, rect_level.yMax-bw*0.15f, rect_level.width, bw*0.15f, (int)14, LocaleManager.getLiteral("STARS_NEEDED", "stars", ""+LevelSelection.LevelStarsNeeded[currentWorld][i]));
+					if (state == 4) showLabel(rect_level.xMin+bw*0.25f, rect_level.yMax-bw*0.15f, rect_level.width, bw*0.15f, 14, LocaleManager.getLiteral("STARS_NEEDED", "stars", ""+LevelSelection.LevelStarsNeeded[currentWorld][i]));
 				}
 				
 				GUI.color = c;
@@ -1722,7 +1722,7 @@ public class MainMenu : MonoBehaviour
 				}
 			}
 			
-			if (state == 4) showLabel(Screen.width*0.445f,Screen.height*0.8f,Screen.width*0.3f,Screen.width*0.3f*tex_unlock.height/tex_unlock.width,(int)36,LocaleManager.getLiteral("UNLOCK_ERA"));
+			if (state == 4) showLabel(Screen.width*0.445f,Screen.height*0.8f,Screen.width*0.3f,Screen.width*0.3f*tex_unlock.height/tex_unlock.width,36,LocaleManager.getLiteral("UNLOCK_ERA"));
 		}
 		
 		buttonstyle.normal.background = (Texture2D)tex_backbutton;
@@ -1742,7 +1742,7 @@ public class MainMenu : MonoBehaviour
 		
 		////////////////////////////////////// IN APPS //////////////////////////////////////
 		
-		float ratio = (float)Screen.width/(float)Screen.height;
+		float ratio = (float)Screen.width/Screen.height;
 		
 		if(ratio > 1.7f){
 			if (PlayerPrefs.GetInt("Everything_Unlocked") != 1){
@@ -1806,7 +1806,7 @@ public class MainMenu : MonoBehaviour
 			textstyle.wordWrap = true;
 		}
 		textstyle.alignment = default_anchor;
-		float proportion = ((float)Screen.width+(float)0)/800.0f;
+		float proportion = Screen.width/800.0f;
 		float fs2 = fs/80*proportion;
 		Rect r = new Rect(x/fs2,y/fs2,w/fs2,h/fs2);
 		Matrix4x4 m = GUI.matrix;
@@ -2134,7 +2134,7 @@ public class MainMenu : MonoBehaviour
 	
 	public virtual void  drawShop ( )
 	{
-		Texture auxBg = buttonstyle.normal.background;
+		Texture2D auxBg = buttonstyle.normal.background;
 		
 		if (correctInit == 0) {
 			correctInit = inApp.initInApp() ? 1 : -1;
@@ -2147,12 +2147,12 @@ public class MainMenu : MonoBehaviour
 			GUI.enabled = true;
 		}
 		
-		GUI.color = new Color((float)0,(float)0,(float)0,0.75f);
+		GUI.color = new Color(0,0,0,0.75f);
 		buttonstyle.normal.background = (Texture2D)tex_pausebg;
-		GUI.Box(new Rect((float)0,(float)0,(float)Screen.width,(float)Screen.height),"",buttonstyle);
-		GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+		GUI.Box(new Rect(0,0,Screen.width,Screen.height),"",buttonstyle);
+		GUI.color = new Color(1,1,1,1);
 		
-		showLabel(0, 0, Screen.width, Screen.height*0.25f, (int)90, LocaleManager.getLiteral("SHOP"));
+		showLabel(0, 0, Screen.width, Screen.height*0.25f, 90, LocaleManager.getLiteral("SHOP"));
 		
 		buttonstyle.normal.background = (Texture2D)tex_no;
 		if (GUI.Button(rect_close_shop,"",buttonstyle)) {
@@ -2299,7 +2299,7 @@ public class MainMenu : MonoBehaviour
 		
 		
 		if(PlayerPrefs.GetInt("solutionsUnlimited") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,0.5f);
+			GUI.color = new Color(1,1,1,0.5f);
 		}
 		setStyleButtonSelectedShop(playbuttonstyle, tex_shop_solution, tex_shop_solution_selected, currentShopCategory == 0);
 		if (GUI.Button(rect_button_shop_solutions,"",playbuttonstyle)) {
@@ -2309,11 +2309,11 @@ public class MainMenu : MonoBehaviour
 		}
 		showLabel(rect_button_shop_solutions.x*1.6f, rect_button_shop_solutions.y, rect_button_shop_solutions.width, rect_button_shop_solutions.height, 24, LocaleManager.getLiteral("SOLUTIONS"));
 		if(PlayerPrefs.GetInt("solutionsUnlimited") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+			GUI.color = new Color(1,1,1,1);
 		}
 		
 		if(PlayerPrefs.GetInt("slowMotionsUnlimited") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,0.5f);
+			GUI.color = new Color(1,1,1,0.5f);
 		}
 		setStyleButtonSelectedShop(playbuttonstyle, tex_shop_speed_control, tex_shop_speed_control_selected, currentShopCategory == 1);
 		if (GUI.Button(rect_button_shop_speed_controls,"",playbuttonstyle)) {
@@ -2323,11 +2323,11 @@ public class MainMenu : MonoBehaviour
 		}
 		showLabel(rect_button_shop_speed_controls.x*1.6f, rect_button_shop_speed_controls.y, rect_button_shop_speed_controls.width, rect_button_shop_speed_controls.height, 24, LocaleManager.getLiteral("SPEED_CONTROLS"));
 		if(PlayerPrefs.GetInt("slowMotionsUnlimited") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+			GUI.color = new Color(1,1,1,1);
 		}
 		
 		if(PlayerPrefs.GetInt("skipsUnlimited") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,0.5f);
+			GUI.color = new Color(1,1,1,0.5f);
 		}
 		setStyleButtonSelectedShop(playbuttonstyle, tex_shop_skip, tex_shop_skip_selected, currentShopCategory == 2);
 		if (GUI.Button(rect_button_shop_skips,"",playbuttonstyle)) {
@@ -2337,11 +2337,11 @@ public class MainMenu : MonoBehaviour
 		}
 		showLabel(rect_button_shop_skips.x*1.6f, rect_button_shop_skips.y, rect_button_shop_skips.width, rect_button_shop_skips.height, 24, LocaleManager.getLiteral("SKIPS"));
 		if(PlayerPrefs.GetInt("skipsUnlimited") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+			GUI.color = new Color(1,1,1,1);
 		}
 
 		if(allWorldsUnlocked()){
-			GUI.color = new Color((float)1,(float)1,(float)1,0.5f);
+			GUI.color = new Color(1,1,1,0.5f);
 		}
 		setStyleButtonSelectedShop(playbuttonstyle, tex_shop_levels, tex_shop_levels_selected, currentShopCategory == 3);
 		if (GUI.Button(rect_button_shop_levels,"",playbuttonstyle)) {
@@ -2351,11 +2351,11 @@ public class MainMenu : MonoBehaviour
 		}
 		showLabel(rect_button_shop_levels.x*1.6f, rect_button_shop_levels.y, rect_button_shop_levels.width, rect_button_shop_levels.height, 24, LocaleManager.getLiteral("LEVELS"));
 		if(allWorldsUnlocked()){
-			GUI.color = new Color((float)1,(float)1,(float)1,1f);
+			GUI.color = new Color(1,1,1,1f);
 		}
 		
 		if(allWorldsUnlocked()){
-			GUI.color = new Color((float)1,(float)1,(float)1,0.5f);
+			GUI.color = new Color(1,1,1,0.5f);
 		}
 		setStyleButtonSelectedShop(playbuttonstyle, tex_shop_levels_packs, tex_shop_levels_packs_selected, currentShopCategory == 4);
 		if (GUI.Button(rect_button_shop_level_packs,"",playbuttonstyle)) {
@@ -2365,11 +2365,11 @@ public class MainMenu : MonoBehaviour
 		}
 		showLabel(rect_button_shop_level_packs.x*1.6f, rect_button_shop_level_packs.y, rect_button_shop_level_packs.width, rect_button_shop_level_packs.height, 24, LocaleManager.getLiteral("LEVEL_PACKS"));
 		if(allWorldsUnlocked()){
-			GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+			GUI.color = new Color(1,1,1,1);
 		}
 		
 		if(PlayerPrefs.GetInt("Everything_Unlocked") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,0.5f);
+			GUI.color = new Color(1,1,1,0.5f);
 		}
 		setStyleButtonSelectedShop(playbuttonstyle, tex_shop_packs, tex_shop_packs_selected, currentShopCategory == 5);
 		if (GUI.Button(rect_button_shop_packs,"",playbuttonstyle)) {
@@ -2378,7 +2378,7 @@ public class MainMenu : MonoBehaviour
 		}
 		showLabel(rect_button_shop_packs.x*1.6f, rect_button_shop_packs.y, rect_button_shop_packs.width, rect_button_shop_packs.height, 24, LocaleManager.getLiteral("PACKS"));
 		if(PlayerPrefs.GetInt("Everything_Unlocked") == 1){
-			GUI.color = new Color((float)1,(float)1,(float)1,(float)1);
+			GUI.color = new Color(1,1,1,1);
 		}
 		
 		
@@ -2465,11 +2465,11 @@ public class MainMenu : MonoBehaviour
 		buttonstyle.normal.background = (Texture2D)tex_coins;
 		showLabel(rect_button_shop_item_1.x * (1.08f), rect_button_shop_item_1.y * (1.3f), rect_button_shop_item_1.width * 0.8f, rect_button_shop_item_1.height * 0.4f, 26, a);
 		if(currentShopCategory == 3){
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_1.x-(Screen.width*0.029f), rect_button_shop_item_1.y * (1.3f), rect_button_shop_item_1.width, rect_button_shop_item_1.height, 24, ""+p1);
 			GUI.Box(new Rect(rect_button_shop_item_1.x+(Screen.width*0.2f), rect_button_shop_item_1.y+(Screen.height*0.16f), rect_button_shop_item_1.width*0.16f, rect_button_shop_item_1.height*0.3f),"",buttonstyle);
 		}else{
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_1.x, rect_button_shop_item_1.y * (1.3f), rect_button_shop_item_1.width, rect_button_shop_item_1.height, 24, ""+p1);
 		}
 		
@@ -2526,11 +2526,11 @@ public class MainMenu : MonoBehaviour
 		buttonstyle.normal.background = (Texture2D)tex_coins;
 		showLabel(rect_button_shop_item_2.x * (1.04f), rect_button_shop_item_2.y * (1.3f), rect_button_shop_item_2.width * 0.8f, rect_button_shop_item_2.height * 0.4f, 26, b);
 		if(currentShopCategory == 3){
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_2.x-(Screen.width*0.029f), rect_button_shop_item_2.y * (1.3f), rect_button_shop_item_2.width, rect_button_shop_item_2.height, 24, ""+p2);
 			GUI.Box(new Rect(rect_button_shop_item_2.x+(Screen.width*0.2f), rect_button_shop_item_2.y+(Screen.height*0.16f), rect_button_shop_item_2.width*0.16f, rect_button_shop_item_2.height*0.3f),"",buttonstyle);
 		}else{
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_2.x, rect_button_shop_item_2.y * (1.3f), rect_button_shop_item_2.width, rect_button_shop_item_2.height, 24, ""+p2);
 		}
 		
@@ -2588,10 +2588,10 @@ public class MainMenu : MonoBehaviour
 		showLabel(rect_button_shop_item_3.x * (1.08f), rect_button_shop_item_3.y * (1.14f), rect_button_shop_item_3.width * 0.8f, rect_button_shop_item_3.height * 0.4f, 26, c);
 		if(currentShopCategory == 3){
 			GUI.Box(new Rect(rect_button_shop_item_3.x+(Screen.width*0.2f), rect_button_shop_item_3.y+(Screen.height*0.16f), rect_button_shop_item_3.width*0.16f, rect_button_shop_item_3.height*0.3f),"",buttonstyle);
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_3.x-(Screen.width*0.029f), rect_button_shop_item_3.y*(1.15f), rect_button_shop_item_3.width, rect_button_shop_item_3.height, 24, ""+p3);
 		}else{
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_3.x, rect_button_shop_item_3.y*(1.15f), rect_button_shop_item_3.width, rect_button_shop_item_3.height, 24, ""+p3);
 		}
 		
@@ -2648,10 +2648,10 @@ public class MainMenu : MonoBehaviour
 		showLabel(rect_button_shop_item_4.x * (1.04f), rect_button_shop_item_4.y * (1.13f), rect_button_shop_item_4.width * 0.8f, rect_button_shop_item_4.height * 0.4f, 26, d);
 		if(currentShopCategory == 3){
 			GUI.Box(new Rect(rect_button_shop_item_4.x+(Screen.width*0.202f), rect_button_shop_item_4.y+(Screen.height*0.16f), rect_button_shop_item_4.width*0.16f, rect_button_shop_item_4.height*0.3f),"",buttonstyle);
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_4.x-(Screen.width*0.029f), rect_button_shop_item_4.y * (1.15f), rect_button_shop_item_4.width, rect_button_shop_item_4.height, 24, ""+p4);
 		}else{
-			default_color = new Color((float)1,0.5647059f,(float)0);
+			default_color = new Color(1,0.5647059f,0);
 			showLabel(rect_button_shop_item_4.x, rect_button_shop_item_4.y * (1.15f), rect_button_shop_item_4.width, rect_button_shop_item_4.height, 24, ""+p4);
 		}
 		
@@ -2684,7 +2684,7 @@ public class MainMenu : MonoBehaviour
 			GUI.Button(new Rect(Screen.width*0.635f, Screen.height*0.8f, Screen.width*0.05f,Screen.width*0.05f), "", levelbuttonstyle);
 		}
 			
-		buttonstyle.normal.background = (Texture2D)auxBg;
+		buttonstyle.normal.background = auxBg;
 	}
 	
 	public virtual void  setStyleButtonSelectedShop ( GUIStyle style, Texture tbb, Texture tbba, bool active  )
@@ -2731,7 +2731,7 @@ public class MainMenu : MonoBehaviour
 				time_start = Time.realtimeSinceStartup;
 			}
 		}
-		showLabel(Screen.width*0.25f,Screen.height*0.56f,Screen.width*0.5f,Screen.width*0.5f*tex_unlock.height/tex_unlock.width,(int)42,LocaleManager.getLiteral("UNLOCK_ERA"));
+		showLabel(Screen.width*0.25f,Screen.height*0.56f,Screen.width*0.5f,Screen.width*0.5f*tex_unlock.height/tex_unlock.width,42,LocaleManager.getLiteral("UNLOCK_ERA"));
 		
 		buttonstyle.normal.background = (Texture2D)tex_backbutton;
 		if (GUI.Button(rect_button_back,"",buttonstyle)) {
@@ -2799,12 +2799,12 @@ public class MainMenu : MonoBehaviour
 			int progress = (int)(download.progress*100);
 			if (download.error == null) {
 				if (!isAssetCached) {
-						if (progress < 100) showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,(int)42,"Downloading "+progress+"%");
-						else showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,(int)42,"Done! Wait a moment please...");
+						if (progress < 100) showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,42,"Downloading "+progress+"%");
+						else showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,42,"Done! Wait a moment please...");
 				}
-				else showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,(int)42,"Loading. Wait a moment please...");
+				else showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,42,"Loading. Wait a moment please...");
 			} 
-			else showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,(int)42,"Some error occurred while downloading.");
+			else showLabel(Screen.width*0.2f,Screen.height*0.4f,Screen.width*0.6f,Screen.height*0.2f,42,"Some error occurred while downloading.");
 			
 		}
 	}

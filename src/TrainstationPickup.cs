@@ -81,7 +81,7 @@ public class TrainstationPickup : MonoBehaviour {
 		}
 		foreach(Transform c in vias) {
 			var via = null as  Railway_1x1;
-			via = c.GetComponent<Railway_1x1>() as Railway_1x1;
+			via = c.GetComponent<Railway_1x1>();
 			via.setSemaforo(null);
 			via.setFrenando(false);
 		}
@@ -278,7 +278,7 @@ public class TrainstationPickup : MonoBehaviour {
 	public virtual void setFrenando (bool fr){
 		foreach(Transform via in vias){
 			var obj = null as  Railway_1x1;
-			obj = via.GetComponent<Railway_1x1>() as Railway_1x1;
+			obj = via.GetComponent<Railway_1x1>();
 			obj.setFrenando(fr);
 		}
 	}

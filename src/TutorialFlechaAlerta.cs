@@ -128,7 +128,7 @@ public class TutorialFlechaAlerta : MonoBehaviour {
 				if(!started_tutorial){
 					flecha_rect_y = flecha_rect.y;
 					if(alert_text_tutorial != string.Empty)
-						WorldUpdater.createTutorialText(LocaleManager.getLiteral((alert_text_tutorial)));
+						WorldUpdater.createTutorialText(LocaleManager.getLiteral(alert_text_tutorial));
 					started_tutorial = true;
 					destroy_tutorial = true;
 				}

@@ -375,7 +375,7 @@ public class WorldUpdater : MonoBehaviour {
 		bannerHidden = false;
 		
 		//Cambio el fieldOfView para que se ajuste al aspect ratio del dispositivo
-		float factor = ((float)0 + (float)Screen.width)/((float)0 + (float)Screen.height); // 1 a ...
+		float factor = (float)Screen.width/Screen.height; // 1 a ...
 		float factor2 = ((-2.25f)*(factor - 1.7777f));
 		camera.fieldOfView = Mathf.Lerp(14,18,factor2);
 		
@@ -817,7 +817,7 @@ public class WorldUpdater : MonoBehaviour {
 		
 		foreach (GameObject respawn in respawns)
 		{
-			TrainMovement script = (TrainMovement)respawn.GetComponent<TrainMovement>();
+			TrainMovement script = respawn.GetComponent<TrainMovement>();
 			// Only engines with a colour above 0 have to arrive; wagons and colour-0 engines are
 			// not waited for.
 			if (script.color > 0 && !script.is_wagon && !script.finalizado)
