@@ -60,30 +60,27 @@ public class LocaleManager {
     //================================================
     public static string getLiteral(string key, string lab1, string val1)
     {
-        string k = key;
         Dictionary<string, string> l = new Dictionary<string, string>();
         l.Add(lab1, val1);
-        return getLiteral(k, l);
+        return getLiteral(key, l);
     }
     public static string getLiteral(string key, string lab1, string val1, string lab2, string val2)
     {
-        string k = key;
         Dictionary<string, string> l = new Dictionary<string, string>();
         l.Add(lab1, val1);
         l.Add(lab2, val2);
-        return getLiteral(k, l);
+        return getLiteral(key, l);
     }
     /// <summary>
     /// Labels must differ, because Dictionary.Add throws on a repeated label.
     /// </summary>
     public static string getLiteral(string key, string lab1, string val1, string lab2, string val2, string lab3, string val3)
     {
-        string k = key;
         Dictionary<string, string> l = new Dictionary<string, string>();
         l.Add(lab1, val1);
         l.Add(lab2, val2);
         l.Add(lab3, val3);
-        return getLiteral(k, l);
+        return getLiteral(key, l);
     }
     public static string getLiteral(string key)
     {

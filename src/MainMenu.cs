@@ -2011,9 +2011,7 @@ public class MainMenu : MonoBehaviour
 		
 		if (correctInit == 1) {
 			default_anchor = TextAnchor.UpperCenter;
-			string strUnlock = "";
-				strUnlock = "UNLOCK_GOOGLE_PLAY";
-			showLabel(Screen.width*0.2f, Screen.height*0.6f, Screen.width*0.6f, Screen.height*0.3f, 25, LocaleManager.getLiteral(strUnlock));
+			showLabel(Screen.width*0.2f, Screen.height*0.6f, Screen.width*0.6f, Screen.height*0.3f, 25, LocaleManager.getLiteral("UNLOCK_GOOGLE_PLAY"));
 			
 			// unlock levels in google play
 			levelbuttonstyle.normal.background = (Texture2D)tex_unlock;
@@ -2087,9 +2085,7 @@ public class MainMenu : MonoBehaviour
 		
 		if (correctInit == 1) {
 			default_anchor = TextAnchor.UpperCenter;
-			string strUnlock = "";
-				strUnlock = "UNLOCK_GOOGLE_PLAY";
-			showLabel(Screen.width*0.2f, Screen.height*0.6f, Screen.width*0.6f, Screen.height*0.3f, 25, LocaleManager.getLiteral(strUnlock));
+			showLabel(Screen.width*0.2f, Screen.height*0.6f, Screen.width*0.6f, Screen.height*0.3f, 25, LocaleManager.getLiteral("UNLOCK_GOOGLE_PLAY"));
 			
 			// unlock all levels
 			levelbuttonstyle.normal.background = (Texture2D)tex_unlock;

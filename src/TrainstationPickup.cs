@@ -80,19 +80,16 @@ public class TrainstationPickup : MonoBehaviour {
 			}
 		}
 		foreach(Transform c in vias) {
-			var via = null as  Railway_1x1;
-			via = c.GetComponent<Railway_1x1>();
+			Railway_1x1 via = c.GetComponent<Railway_1x1>();
 			via.setSemaforo(null);
 			via.setFrenando(false);
 		}
 		train = null;
-		var passengerType = 0;
-		var passengerCount = default(int);
 		// Four passenger types with three slots each. num_passengers may have at most 4 entries,
 		// each no higher than 3.
 		passenger_queue = new GameObject[4, 3];
-		for(passengerType=0 ; passengerType<num_passengers.Length ; passengerType++ ){
-			for(passengerCount=0 ; passengerCount<num_passengers[passengerType] ; passengerCount++){
+		for(int passengerType=0 ; passengerType<num_passengers.Length ; passengerType++ ){
+			for(int passengerCount=0 ; passengerCount<num_passengers[passengerType] ; passengerCount++){
 				var new_passenger = GameObject.Instantiate(PassengerPrefabs[passengerType], new Vector3(0,0,0), 
                     Quaternion.Euler(-90, transform.rotation.eulerAngles.y, 0)) as GameObject;
 				// Type 0, passenger 0 sits at offset (-3, 4). Type 3, passenger 2 sits at (3, 1).
@@ -187,8 +184,6 @@ public class TrainstationPickup : MonoBehaviour {
 	}
 
 	public virtual void Update(){
-		var c = default(int);
-		float tista = Time.realtimeSinceStartup - WorldUpdater.start_time;
 		// While the train is stopped, one passenger boards every 2 seconds until its colour's
 		// queue is empty.
 		if(train != null && train.vel_act == 0 && train.color > 0 && num_passengers_earned[train.color-1] < num_passengers[train.color-1] && Time.time - time_last_passenger > 2){
@@ -197,8 +192,7 @@ public class TrainstationPickup : MonoBehaviour {
 			// boarded.
 			passenger_queue[train.color-1, num_passengers_earned[train.color-1]].SetActiveRecursively(false);
 			num_passengers_earned[train.color-1] = num_passengers_earned[train.color-1] + 1;
-			c = num_passengers_earned[train.color-1];
-			for(; c<num_passengers[train.color-1] ; c++){
+			for(int c = num_passengers_earned[train.color-1]; c<num_passengers[train.color-1] ; c++){
 				// The rest of the queue shifts one row (1.5 units) over 1 second.
 				iTween.MoveBy(passenger_queue[train.color-1, c], new Vector3(0,-1.5f,0), 1);
 			}
@@ -277,9 +271,7 @@ public class TrainstationPickup : MonoBehaviour {
 
 	public virtual void setFrenando (bool fr){
 		foreach(Transform via in vias){
-			var obj = null as  Railway_1x1;
-			obj = via.GetComponent<Railway_1x1>();
-			obj.setFrenando(fr);
+			via.GetComponent<Railway_1x1>().setFrenando(fr);
 		}
 	}
 }

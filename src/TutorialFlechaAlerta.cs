@@ -47,32 +47,31 @@ public class TutorialFlechaAlerta : MonoBehaviour {
 		// Shifts the rect so that the point given by the anchor sits at the position. For
 		// LowerCenter at (0.5, 0.5) on a 1000x600 screen with a 120x60 arrow, the point is (500,
 		// 300) and the rect origin is (440, 240).
-		var TA = flecha_anchor;
-		if(TA == TextAnchor.LowerCenter){
+		if(flecha_anchor == TextAnchor.LowerCenter){
 			tmpposition_x -= flecha_w/2;
 			tmpposition_y -= flecha_h;
-		}else if(TA == TextAnchor.LowerLeft){
+		}else if(flecha_anchor == TextAnchor.LowerLeft){
 			tmpposition_x -= 0;
 			tmpposition_y -= flecha_h;
-		}else if(TA == TextAnchor.LowerRight){
+		}else if(flecha_anchor == TextAnchor.LowerRight){
 			tmpposition_x -= flecha_w;
 			tmpposition_y -= flecha_h;
-		}else if(TA == TextAnchor.MiddleCenter){
+		}else if(flecha_anchor == TextAnchor.MiddleCenter){
 			tmpposition_x -= flecha_w/2;
 			tmpposition_y -= flecha_h/2;
-		}else if(TA == TextAnchor.MiddleLeft){
+		}else if(flecha_anchor == TextAnchor.MiddleLeft){
 			tmpposition_x -= 0;
 			tmpposition_y -= flecha_h/2;
-		}else if(TA == TextAnchor.MiddleRight){
+		}else if(flecha_anchor == TextAnchor.MiddleRight){
 			tmpposition_x -= flecha_w;
 			tmpposition_y -= flecha_h/2;
-		}else if(TA == TextAnchor.UpperCenter){
+		}else if(flecha_anchor == TextAnchor.UpperCenter){
 			tmpposition_x -= flecha_w/2;
 			tmpposition_y -= 0;
-		}else if(TA == TextAnchor.UpperLeft){
+		}else if(flecha_anchor == TextAnchor.UpperLeft){
 			tmpposition_x -= 0;
 			tmpposition_y -= 0;
-		}else if(TA == TextAnchor.UpperRight){
+		}else if(flecha_anchor == TextAnchor.UpperRight){
 			tmpposition_x -= flecha_w;
 			tmpposition_y -= 0;
 		}

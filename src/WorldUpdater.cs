@@ -1784,7 +1784,7 @@ public class WorldUpdater : MonoBehaviour {
 				fade_time = Time.realtimeSinceStartup - (start_time_solution + 1);
 				r = 0;
 				if (fade_time >= 2) r = 1;
-				else r = (fade_time-1)*1;
+				else r = fade_time-1;
 			}
 			else
 			{
@@ -1862,7 +1862,7 @@ public class WorldUpdater : MonoBehaviour {
 				fade_time = Time.realtimeSinceStartup - start_time_slowmotion;
 				r = 0;
 				if (fade_time >= 2) r = 1;
-				else r = (fade_time-1)*1;
+				else r = fade_time-1;
 			}
 			else
 			{
@@ -2341,8 +2341,7 @@ public class WorldUpdater : MonoBehaviour {
 	/// Any other value returns null, which adds nothing when concatenated into the event text.
 	/// </summary>
 	public static string getWhere(int w){
-		int opt = w;
-		switch (opt) {
+		switch (w) {
 			case 1:
 				return "Complete";
             case 2:
@@ -2818,8 +2817,7 @@ public class WorldUpdater : MonoBehaviour {
 			tries_help = PlayerPrefs.GetInt("TriesLevel_"+MainMenu.currentWorld+"_"+MainMenu.currentLevel,1);
 			get_info_tutorial_help = true;
 		}
-		int c = (tries_help>1 && (tries_help - 1)%3 == 0) ? 1 : 0;
-		return c == 1;
+		return tries_help>1 && (tries_help - 1)%3 == 0;
 	}
 	
 	/// <summary>
