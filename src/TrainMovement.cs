@@ -52,7 +52,7 @@ public class TrainMovement : MonoBehaviour
 			vel_act = Mathf.Max(0, vel_act - frenada*Time.deltaTime);
 		else
 			vel_act = Mathf.Min(vel_max, vel_act + aceleracion*Time.deltaTime);
-		float yaw = 0.0174532925f * transform.rotation.eulerAngles.y;
+		float yaw = Mathf.Deg2Rad * transform.rotation.eulerAngles.y;
 		transform.position = transform.position + new Vector3(Mathf.Sin(yaw), 0, Mathf.Cos(yaw)) * (vel_act*Time.deltaTime);
 	}
 	

@@ -97,11 +97,10 @@ public class TrainstationPickup : MonoBehaviour {
 				// advances in Update.
 				var pos_y = (passengerCount * -1.5f) + 4;
 				var pos_x = (passengerType * 2) - 3;
-				// The constant is π/180, turning the station's yaw in degrees into radians.
 				new_passenger.transform.position =
-					new Vector3(transform.position.x + pos_x * Mathf.Cos(0.0174532925f * transform.rotation.eulerAngles.y) + pos_y * Mathf.Sin(0.0174532925f * transform.rotation.eulerAngles.y), 
+					new Vector3(transform.position.x + pos_x * Mathf.Cos(Mathf.Deg2Rad * transform.rotation.eulerAngles.y) + pos_y * Mathf.Sin(Mathf.Deg2Rad * transform.rotation.eulerAngles.y), 
 								1.602107f,
-								transform.position.z + pos_y * Mathf.Cos(0.0174532925f * transform.rotation.eulerAngles.y) + pos_x * Mathf.Sin(0.0174532925f * transform.rotation.eulerAngles.y));
+								transform.position.z + pos_y * Mathf.Cos(Mathf.Deg2Rad * transform.rotation.eulerAngles.y) + pos_x * Mathf.Sin(Mathf.Deg2Rad * transform.rotation.eulerAngles.y));
 				passenger_queue[passengerType, passengerCount] = new_passenger;
 			}
 		}

@@ -27,7 +27,7 @@ namespace UnityEngine
 		/// <summary>Rotates about z, then x, then y, as Unity applies Euler angles.</summary>
 		public static Vector3 operator *(Quaternion q, Vector3 v)
 		{
-			float r = (float)Math.PI / 180, z = q.angles.z * r, x = q.angles.x * r, y = q.angles.y * r;
+			float r = Mathf.Deg2Rad, z = q.angles.z * r, x = q.angles.x * r, y = q.angles.y * r;
 			v = new Vector3(v.x * Mathf.Cos(z) - v.y * Mathf.Sin(z), v.x * Mathf.Sin(z) + v.y * Mathf.Cos(z), v.z);
 			v = new Vector3(v.x, v.y * Mathf.Cos(x) - v.z * Mathf.Sin(x), v.y * Mathf.Sin(x) + v.z * Mathf.Cos(x));
 			return new Vector3(v.x * Mathf.Cos(y) + v.z * Mathf.Sin(y), v.y, -v.x * Mathf.Sin(y) + v.z * Mathf.Cos(y));
@@ -69,6 +69,7 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float Deg2Rad = (float)Math.PI / 180;
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
