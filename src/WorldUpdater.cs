@@ -591,7 +591,7 @@ public class WorldUpdater : MonoBehaviour {
 		tutorial_help = false;
 		
 		if (flurryManager){
-			this.print("flurry is tr ue");
+			this.print("flurry is true");
 		}
 		else {
 			this.print("flurry is false");
